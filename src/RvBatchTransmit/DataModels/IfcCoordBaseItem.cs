@@ -1,0 +1,11 @@
+using System.Reflection;
+
+namespace RvBatchTransmit.DataModels
+{
+    [Obfuscation(Exclude = true)]
+    public class IfcCoordBaseItem : ObservableItemBase
+    {
+        public string Name { get; set; }
+        public int Id { get; set; }
+    }
+}

@@ -1,0 +1,24 @@
+using System.Reflection;
+
+namespace RvBatchTransmit.DataModels
+{
+    [Obfuscation(Exclude = true)]
+    public class IfcPurposeItem : ObservableItemBase
+    {
+        private bool _isSelected;
+        public string Name { get; set; }
+        public string Purpose { get; set; }
+        public bool IsSelected
+        {
+            get => _isSelected;
+            set
+            {
+                if (value != _isSelected)
+                {
+                    _isSelected = value;
+                    OnPropertyChanged(nameof(IsSelected));
+                }
+            }
+        }
+    }
+}
