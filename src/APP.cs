@@ -26,7 +26,7 @@ internal class App : IExternalApplication
 
     public static WindowEventHandler? WindowHandler;
 
-    public static BatchTransmitWindow? ActiveWindow = null;
+    public static BatchTransmitWindow? ActiveWindow;
 
     public static string HelpTopic = PropertyKeys.HelpTopicName();
 

@@ -16,6 +16,7 @@ using x48f48d1623759550;
 using FilteredElementCollector = Autodesk.Revit.DB.FilteredElementCollector;
 using View = Autodesk.Revit.DB.View;
 using ImportInstance = Autodesk.Revit.DB.ImportInstance;
+using Group = Autodesk.Revit.DB.Group;
 
 namespace App.TextRecords
 {
@@ -818,8 +819,8 @@ namespace App.TextRecords
                 }
             }
             
-            RvBatchTransmit.App.Session.l.SharedParametersFilename = sharedFilePath;
-            return RvBatchTransmit.App.Session.l.OpenSharedParameterFile();
+            RvBatchTransmit.App.Session.Application.SharedParametersFilename = sharedFilePath;
+            return RvBatchTransmit.App.Session.Application.OpenSharedParameterFile();
         }
 
         private static string ExtractResourceFile(string fileName)

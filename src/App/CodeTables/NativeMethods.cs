@@ -24,6 +24,9 @@ namespace App.CodeTables
         public static extern nint SetWindowLong(nint hWnd, int nIndex, nint dwNewLong);
 
         [DllImport("user32.dll")]
+        public static extern nint CallWindowProc(nint lpPrevWndFunc, nint hWnd, uint msg, nint wParam, nint lParam);
+
+        [DllImport("user32.dll")]
         public static extern nint DefDlgProc(nint hDlg, uint uMsg, nint wParam, nint lParam);
 
         [DllImport("user32.dll")]
@@ -137,5 +140,7 @@ namespace App.CodeTables
         }
 
         public delegate nint HookProc(int code, nint wParam, nint lParam);
+
+        public delegate nint WindowProc(nint hWnd, uint msg, nint wParam, nint lParam);
     }
 }

@@ -44,7 +44,7 @@ namespace App.TextRecords
             LogWriter service = BatchUtilities.GetCurrentIdlingService();
             service.RegisterProcessingWindow(RvBatchTransmit.App.Session, Resources.Strings.Processing_Title, totalFiles, null, folderPath, TransmitWorkflow.LogFile);
 
-            RvBatchTransmit.App.Session.T = TransmitState.Processing; //Enable the progress bar on main UI
+            RvBatchTransmit.App.Session.ProgressStatus = TransmitState.Processing; //Enable the progress bar on main UI
 
             // Let's keep track of the default transmit files as well as the ones that have to be moved to the Fail folder.
             // We'll remove the latter from the default transmit files for better performance, instead of the other way around.
@@ -59,7 +59,7 @@ namespace App.TextRecords
             }
             service.UnRegisterWindow();
 
-            RvBatchTransmit.App.Session.T = TransmitState.Normal; // Disable the progress bar on main UI
+            RvBatchTransmit.App.Session.ProgressStatus = TransmitState.Normal; // Disable the progress bar on main UI
         }
 
         #endregion

@@ -103,7 +103,7 @@ namespace App.TextRecords
         // Closes all open documents without saving...
         public static void CloseAllDocuments()
         {
-            foreach (Document document in RvBatchTransmit.App.Session.l.Documents) { try { document.Close(false); } catch (Exception) { } }
+            foreach (Document document in RvBatchTransmit.App.Session.Application.Documents) { try { document.Close(false); } catch (Exception) { } }
         }
 
         // Returns all pattern matches found in the text...
@@ -302,7 +302,7 @@ namespace App.TextRecords
             try
             {
                 WriteLog(null, PropertyKeys.Dr() + fileName, 0);
-                document = RvBatchTransmit.App.Session.l.OpenDocumentFile(modelPath, openOptions);
+                document = RvBatchTransmit.App.Session.Application.OpenDocumentFile(modelPath, openOptions);
             }
             catch (Exception ex)
             {
@@ -331,7 +331,7 @@ namespace App.TextRecords
 
             try
             {
-                document = RvBatchTransmit.App.Session.l.OpenDocumentFile(modelPath, openOptions, new CloudOpenCallback());
+                document = RvBatchTransmit.App.Session.Application.OpenDocumentFile(modelPath, openOptions, new CloudOpenCallback());
             }
             catch (Exception ex)
             {
@@ -576,7 +576,7 @@ namespace App.TextRecords
             else
             {
                 ElementId levelId = levelCollector.ToElementIds().First();
-                RvBatchTransmit.App.Session.n.DialogBoxShowing += OnDialogBoxShowing;
+                RvBatchTransmit.App.Session.UiControlledApplication.DialogBoxShowing += OnDialogBoxShowing;
                 using (TransactionGroup transactionGroup = new TransactionGroup(document))
                 {
                     using (Transaction transaction = new Transaction(document))
@@ -612,7 +612,7 @@ namespace App.TextRecords
                     }
                 }
 
-                RvBatchTransmit.App.Session.n.DialogBoxShowing -= OnDialogBoxShowing;
+                RvBatchTransmit.App.Session.UiControlledApplication.DialogBoxShowing -= OnDialogBoxShowing;
             }
         }
 
@@ -855,7 +855,7 @@ namespace App.TextRecords
                     exportOptions.ExportScope = NavisworksExportScope.Model;
             }
 
-            RvBatchTransmit.App.Session.n.DialogBoxShowing += OnDialogBoxShowing;
+            RvBatchTransmit.App.Session.UiControlledApplication.DialogBoxShowing += OnDialogBoxShowing;
 
             using (Transaction transaction = new Transaction(document, PropertyKeys.dN()))
             {
@@ -870,7 +870,7 @@ namespace App.TextRecords
                 printManager.Dispose();
             }
 
-            RvBatchTransmit.App.Session.n.DialogBoxShowing -= OnDialogBoxShowing;
+            RvBatchTransmit.App.Session.UiControlledApplication.DialogBoxShowing -= OnDialogBoxShowing;
 
             var windowScope = new ThreadWindowScope(IntPtr.Zero, CloseModalWindows);
 
@@ -1385,8 +1385,8 @@ namespace App.TextRecords
 
         public static void WriteLog(string source, string message, int level = 1)
         {
-            LogWriter logWriter = BatchUtilities.xfaae7cba24429f33();
-            logWriter.xc7b1c3c93ff8225e(level, source, message);
+            LogWriter logWriter = BatchUtilities.GetCurrentIdlingService();
+            logWriter.UpdateMessage(level, source, message);
         }
 
         // Opens a model with the transmitted-model options and synchronises it with central...
@@ -1397,7 +1397,7 @@ namespace App.TextRecords
 
             try
             {
-                document = RvBatchTransmit.App.Session.l.OpenDocumentFile(modelPath, transmittedOpenOptions);
+                document = RvBatchTransmit.App.Session.Application.OpenDocumentFile(modelPath, transmittedOpenOptions);
             }
             catch (Exception)
             {
@@ -1526,7 +1526,7 @@ namespace App.TextRecords
             {
                 if (document == null || !document.IsValidObject) return false;
 
-                string activePath = RvBatchTransmit.App.Session.m?.ActiveUIDocument?.Document?.PathName;
+                string activePath = RvBatchTransmit.App.Session.UiApplication?.ActiveUIDocument?.Document?.PathName;
 
                 if (document.PathName != activePath)
                 {
@@ -1538,7 +1538,7 @@ namespace App.TextRecords
 
                 if (!File.Exists(tempPath))
                 {
-                    using (Document newDocument = RvBatchTransmit.App.Session.l.NewProjectDocument(UnitSystem.Imperial))
+                    using (Document newDocument = RvBatchTransmit.App.Session.Application.NewProjectDocument(UnitSystem.Imperial))
                     {
                         newDocument.SaveAs(tempPath, new SaveAsOptions { MaximumBackups = 1 });
                         if (newDocument.IsValidObject) newDocument.Close(false);
@@ -1546,7 +1546,7 @@ namespace App.TextRecords
                 }
 
                 // Open the temp file and activate it so the host application does not close.
-                RvBatchTransmit.App.Session.m.OpenAndActivateDocument(tempPath);
+                RvBatchTransmit.App.Session.UiApplication.OpenAndActivateDocument(tempPath);
 
                 if (!document.IsValidObject) return false;
 
@@ -1562,7 +1562,7 @@ namespace App.TextRecords
         // Extension to setup temp path name...
         private static string GetTempDocumentPath()
         {
-            return Path.Combine(Path.GetTempPath(), $"{RvBatchTransmit.App.Session.j}{PropertyKeys.Dx()}{tempDocumentName}");
+            return Path.Combine(Path.GetTempPath(), $"{RvBatchTransmit.App.Session.MajorRv}{PropertyKeys.Dx()}{tempDocumentName}");
         }
 
         // Extension to test each required task for a valid output folder...

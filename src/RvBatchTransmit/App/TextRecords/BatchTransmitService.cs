@@ -37,9 +37,9 @@ namespace App.TextRecords
 
             //　Monitor
 
-            var monitor = BatchUtilities.GetLogWriter();
-            monitor.InitializeMonitor(RvBatchTransmit.App.Session, @"Processing...", itemsCount, null, folderPath, TransmitWorkflow.LogFile);
-            RvBatchTransmit.App.Session.ProgressStatus = TransmitState.Busy;
+            var monitor = BatchUtilities.GetCurrentIdlingService();
+            monitor.RegisterProcessingWindow(RvBatchTransmit.App.Session, @"Processing...", itemsCount, null, folderPath, TransmitWorkflow.LogFile);
+            RvBatchTransmit.App.Session.ProgressStatus = TransmitState.Processing;
 
             //　モデルの一括出力
             var unopenedModels = new List<FileItem>();
@@ -56,8 +56,8 @@ namespace App.TextRecords
 
             //　Monitor
 
-            monitor.TerminateMonitor();
-            RvBatchTransmit.App.Session.ProgressStatus = TransmitState.Ready;
+            monitor.UnRegisterWindow();
+            RvBatchTransmit.App.Session.ProgressStatus = TransmitState.Normal;
         }
 
         public static void ProcessFiles(List<FileItem> fileData, List<FileItem> failedModels = null)
@@ -70,7 +70,7 @@ namespace App.TextRecords
                 TransmitWorkflow.IsDebugLogging = mainVM.DismissErrors;
             }
 
-            var monitor = BatchUtilities.GetLogWriter();
+            var monitor = BatchUtilities.GetCurrentIdlingService();
             var siteFileItem = RvBatchTransmit.App.Data.FileModel.SelectedSiteFile;
             string monitorStatus;
 
@@ -81,7 +81,7 @@ namespace App.TextRecords
                 {
                     siteFileItem = null;
                     monitorStatus = @"This file was not selected";
-                    monitor.UpdateForm(0, null, monitorStatus);
+                    monitor.UpdateMessage(0, null, monitorStatus);
                     TransmitWorkflow.AppendLog(monitorStatus, null);
                 }
                 else
@@ -105,9 +105,9 @@ namespace App.TextRecords
             for (int i = 0; i < fileData.Count; i++)
             {
                 TransmitWorkflow.ProcessCounter = 0;
-                if (monitor.IsCanceled())
+                if (monitor.CheckIfCancelled())
                 {
-                    monitor.StopMonitor();
+                    monitor.CloseWindow();
                     break;
                 }
 
@@ -119,9 +119,9 @@ namespace App.TextRecords
                 var path = null as ModelPath;
                 var doc = null as Document;
 
-                if (monitor.UpdateForm(0, $@"Opening {modelName} file...", SummaryMessage) == PromptResult.Cancelled)
+                if (monitor.UpdateMessage(0, $@"Opening {modelName} file...", SummaryMessage) == PromptResult.Cancelled)
                 {
-                    monitor.StopMonitor();
+                    monitor.CloseWindow();
                     break;
                 }
 
@@ -144,17 +144,17 @@ namespace App.TextRecords
                         if (failedModels != null)
                         {
                             failedModels.Add(model);
-                            monitor.UpdateForm(-1, null, @"Exportation is suspended");
+                            monitor.UpdateMessage(-1, null, @"Exportation is suspended");
                             continue;
                         }
 
-                        monitor.UpdateForm(1, null, @"This file cannot be exported");
+                        monitor.UpdateMessage(1, null, @"This file cannot be exported");
                         continue;
                     }
 
                     if (info == null || !info.IsSavedInCurrentVersion)
                     {
-                        monitor.UpdateForm(1, null, @"This file cannot be exported");
+                        monitor.UpdateMessage(1, null, @"This file cannot be exported");
                         continue;
                     }
 
@@ -174,7 +174,7 @@ namespace App.TextRecords
                         }
                         catch (Exception ex)
                         {
-                            monitor.UpdateForm(1, null, ex.Message);
+                            monitor.UpdateMessage(1, null, ex.Message);
                             TransmitWorkflow.AppendLog(ex.Message, null);
                         }
                     }
@@ -182,7 +182,7 @@ namespace App.TextRecords
                     doc = TransmitWorkflow.OpenCloudDocument(path, model, mainVM);
                     if (doc == null)
                     {
-                        monitor.UpdateForm(1, null, @"This file could not opened");
+                        monitor.UpdateMessage(1, null, @"This file could not opened");
                         continue;
                     }
 
@@ -220,7 +220,7 @@ namespace App.TextRecords
                 catch (InternalException iex)
                 {
                     string errMsg = $@"{modelName} is failed to be processed!";
-                    monitor.UpdateForm(1, null, errMsg);
+                    monitor.UpdateMessage(1, null, errMsg);
                     TransmitWorkflow.AppendLog(errMsg, null);
                     TransmitWorkflow.AppendLog(iex.ToString(), null);
 
@@ -229,7 +229,7 @@ namespace App.TextRecords
                 catch (Exception ex)
                 {
                     string errMsg = $@"Unexpected error has been occured in {modelName}!";
-                    monitor.UpdateForm(1, null, errMsg);
+                    monitor.UpdateMessage(1, null, errMsg);
                     TransmitWorkflow.AppendLog(errMsg, null);
                     TransmitWorkflow.AppendLog(ex.ToString(), null);
 
@@ -244,9 +244,9 @@ namespace App.TextRecords
                     {
                         if (doc != null)
                         {
-                            monitor.UpdateForm(0, null, "Closing file...");
+                            monitor.UpdateMessage(0, null, "Closing file...");
                             TransmitWorkflow.CloseDocumentSafely(doc);
-                            monitor.UpdateForm(1, null, "File closed");
+                            monitor.UpdateMessage(1, null, "File closed");
                         }
                     }
                     catch (Exception ex)
@@ -264,9 +264,9 @@ namespace App.TextRecords
 
             if (failedModels == null || failedModels.Count == 0)
             {
-                monitor.UpdateForm(0, @"$Temp_$", SummaryMessage);
-                monitor.UpdateForm(0, @"$Temp_$", "All Models have been processed");
-                monitor.UpdateForm(0, @"$Temp_$", SummaryMessage);
+                monitor.UpdateMessage(0, @"$Temp_$", SummaryMessage);
+                monitor.UpdateMessage(0, @"$Temp_$", "All Models have been processed");
+                monitor.UpdateMessage(0, @"$Temp_$", SummaryMessage);
 
                 TransmitWorkflow.AppendLog(SummaryMessage, null);
                 TransmitWorkflow.AppendLog("All Models have been processed", null);
