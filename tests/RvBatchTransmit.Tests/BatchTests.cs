@@ -1,5 +1,7 @@
 using System.IO;
 using System.Linq;
+using Autodesk.Revit.DB;
+using RvBatchTransmit.Components.Enums;
 using RvBatchTransmit.DataModels;
 using Xunit;
 
@@ -36,6 +38,112 @@ namespace RvBatchTransmit.Tests
             Assert.Contains("Batch Transmit: All files have been processed.", host.Dialogs.ToString());
             Assert.Contains("Created a temporary export view.", BatchUtilities.GetCurrentIdlingService().Lines);
             Assert.Equal(TransmitState.Normal, RvBatchTransmit.App.Session.ProgressStatus);
+        }
+    
+        private static string Run(Host host, AppData data, string model)
+        {
+            host.AddFile(model);
+            RvBatchTransmit.App.CommandHandler.Post(PropertyKeys.BatchCommand());
+            return host.Text(data.MainModel.RvtFolder, Path.GetFileName(model));
+        }
+
+        private static void Tick(AppData data, params ViewType[] types)
+        {
+            foreach (var item in data.ViewTypeData.Where(t => types.Contains(t.Type))) item.IsChecked = true;
+        }
+
+        [Fact]
+        public void ViewsAndSheetsAreKeptOrPurgedAsTheOptionsSay()
+        {
+            using var host = new Host();
+            var data = host.Start();
+            Tick(data, ViewType.FloorPlan, ViewType.ThreeD, ViewType.DraftingView, ViewType.Section);
+            data.ViewsToKeepVM.ViewNamesToKeep = "Keep Ceiling, Other";
+            data.SheetsToKeepVM.KeepSheetsWithViews = true;
+            data.SheetsToKeepVM.SheetNumbersToKeep = "A900";
+
+            string copy = Run(host, data, host.Model("Views.rvt", Building
+                + "<ViewPlan Id=\"10\" Name=\"Keep Ceiling\" ViewType=\"CeilingPlan\" /><ViewPlan Id=\"11\" Name=\"Lose Ceiling\" ViewType=\"CeilingPlan\" />"
+                + "<ViewPlan Id=\"12\" Name=\"Level 1 WIP\" /><ViewPlan Id=\"13\" Name=\"Level 1 Copy 2\" /><View3D Id=\"14\" Name=\"{3D - bob}\" />"
+                + "<View3D Id=\"15\" Name=\"Model Check\" /><ViewSection Id=\"16\" Name=\"Section 3\" /><ViewSection Id=\"17\" Name=\"Section A-A\" />"
+                + "<ViewDrafting Id=\"18\" Name=\"Drafting 1\" /><ViewDrafting Id=\"19\" Name=\"Empty Notes\" />"
+                + "<ViewDrafting Id=\"20\" Name=\"Notes\" /><Element Id=\"21\" Name=\"Note\" Category=\"OST_DetailComponents\" OwnerViewId=\"20\" />"
+                + "<ViewSheet Id=\"30\" Name=\"Plans\" SheetNumber=\"A100\" Views=\"5\" /><ViewSheet Id=\"31\" Name=\"Empty\" SheetNumber=\"A101\" />"
+                + "<ViewSheet Id=\"32\" Name=\"Spare\" SheetNumber=\"A900\" /><ViewSheet Id=\"33\" Name=\"Cover Sheet\" SheetNumber=\"A000\" />"));
+
+            foreach (string kept in new[] { "\"Level 1\"", "Keep Ceiling", "Model Check", "Section A-A", "\"Notes\"", "\"Plans\"", "\"Spare\"", "Cover Sheet" })
+                Assert.Contains(kept, copy);
+            foreach (string purged in new[] { "Lose Ceiling", "WIP", "Copy 2", "bob", "Section 3", "Drafting 1", "Empty Notes", "\"Empty\"" })
+                Assert.DoesNotContain(purged, copy);
+        }
+
+        [Fact]
+        public void UnplacedRoomsAndAreasCadPointCloudsLinksAndUnusedTemplatesAndFiltersArePurged()
+        {
+            using var host = new Host();
+            var data = host.Start();
+            Tick(data, ViewType.FloorPlan, ViewType.AreaPlan);
+
+            string copy = Run(host, data, host.Model("Elements.rvt", Building
+                + "<Room Id=\"10\" Name=\"Placed Room\" Category=\"OST_Rooms\" Location=\"1 1 0\" ROOM_AREA=\"20\" /><Room Id=\"11\" Name=\"Unplaced Room\" Category=\"OST_Rooms\" />"
+                + "<ViewPlan Id=\"12\" Name=\"Area Plan\" ViewType=\"AreaPlan\" /><Area Id=\"13\" Name=\"Placed Area\" Category=\"OST_Areas\" Location=\"1 1 0\" ROOM_AREA=\"20\" />"
+                + "<Area Id=\"14\" Name=\"Unplaced Area\" Category=\"OST_Areas\" />"
+                + "<ImportInstance Id=\"15\" Name=\"Plan CAD\" OwnerViewId=\"5\" /><CADLinkType Id=\"16\" Name=\"Site.dwg\" /><ImportInstance Id=\"17\" Name=\"Site CAD\" TypeId=\"16\" />"
+                + "<PointCloudInstance Id=\"18\" Name=\"Scan\" /><RevitLinkType Id=\"19\" Name=\"Link.rvt\" Path=\"Link.rvt\" /><RevitLinkInstance Id=\"20\" Name=\"Link Instance\" TypeId=\"19\" />"
+                + "<ViewPlan Id=\"21\" Name=\"Used Template\" IsTemplate=\"true\" /><ViewPlan Id=\"22\" Name=\"Unused Template\" IsTemplate=\"true\" />"
+                + "<ParameterFilterElement Id=\"23\" Name=\"Used Filter\" /><ParameterFilterElement Id=\"24\" Name=\"Unused Filter\" />"
+                + "<ViewPlan Id=\"25\" Name=\"Level 2\" ViewTemplateId=\"21\" Filters=\"23\" />"));
+
+            foreach (string kept in new[] { "Placed Room", "Placed Area", "Used Template", "Used Filter" })
+                Assert.Contains(kept, copy);
+            foreach (string purged in new[] { "Unplaced Room", "Unplaced Area", "Plan CAD", "Site CAD", "Site.dwg", "Scan", "Link", "Unused Template", "Unused Filter" })
+                Assert.DoesNotContain(purged, copy);
+        }
+
+        [Fact]
+        public void OutputNamesTakePrefixSuffixFieldsAndOneFilePerView()
+        {
+            using var host = new Host();
+            var data = host.Start();
+            var options = data.MainModel;
+            (options.RvtPrefix, options.RvtSuffix, options.RvtNameFieldCount) = ("TX", "S", 2);
+            (options.NwcViewSelectionMode, options.NwcViewSearchString, options.NwcFileNameType, options.NwcPrefix) = (ViewSelectionMode.Multiple, "Export", FileNameType.AppendViewName, "N");
+            (options.IfcRequired, options.IfcViewSelectionMode, options.IfcViewSearchString, options.IfcFileNameType) = (true, ViewSelectionMode.Multiple, "Export", FileNameType.SameFileName);
+            (options.DwgRequired, options.DwgSuffix) = (true, "D");
+            data.ViewsToKeepVM.ViewNamesToKeep = "Export A, Export/B";
+            host.AddFile(host.Model("AB-CD-EF.rvt", Building + "<View3D Id=\"7\" Name=\"Export A\" /><View3D Id=\"8\" Name=\"Export/B\" />"));
+
+            RvBatchTransmit.App.CommandHandler.Post(PropertyKeys.BatchCommand());
+
+            Assert.True(File.Exists(Path.Combine(options.RvtFolder, "TX_AB-CD_S.rvt")));
+            Assert.Equal(new[] { "N_AB-CD-EF_Export A.nwc", "N_AB-CD-EF_Export_B.nwc" }, Directory.GetFiles(options.NwcFolder).Select(Path.GetFileName).OrderBy(x => x));
+            Assert.Contains("View: Export/B", host.Text(options.IfcFolder, "Export_B", "AB-CD-EF.ifc"));
+            Assert.Contains("View: {3D}", host.Text(options.DwgFolder, "AB-CD-EF_D.dwg"));
+        }
+
+        [Fact]
+        public void MissingOtherVersionAndUnreadableFilesAreReportedAndTheSiteFileGoesFirst()
+        {
+            using var host = new Host();
+            var data = host.Start();
+            const string basePoints = "<BasePoint Id=\"40\" Position=\"0 0 0\" /><BasePoint Id=\"41\" IsShared=\"true\" Position=\"0 0 0\" />";
+            host.AddFile(host.Model("Small.rvt", Building + basePoints));
+            data.FileModel.SelectedSiteFile = host.AddFile(host.Model("Site.rvt", Building + basePoints + "<Wall Id=\"42\" Name=\"Retaining wall with a long name\" Category=\"OST_Walls\" />"));
+            data.FileModel.FileCollection.Add(new FileItem { Name = "Missing", LocalPath = Path.Combine(host.Root, "Missing.rvt") });
+            host.AddFile(host.Model("Old.rvt", Building, "Version=\"2025\""));
+            string unreadable = Path.Combine(host.Root, "models", "Unreadable.rvt");
+            File.WriteAllText(unreadable, "not a model");
+            host.AddFile(unreadable);
+
+            RvBatchTransmit.App.CommandHandler.Post(PropertyKeys.BatchCommand());
+
+            var lines = BatchUtilities.GetCurrentIdlingService().Lines;
+            Assert.Contains($"The input file {Path.Combine(host.Root, "Missing.rvt")} does not exist.", lines);
+            Assert.Equal(2, lines.Count(l => l == "This file cannot be exported."));
+            Assert.Single(lines, "The file information could not be read: the file is tried again at the end.");
+            Assert.Equal(new[] { "Site.rvt", "Small.rvt" }, Directory.GetFiles(data.MainModel.RvtFolder, "*.rvt").Select(Path.GetFileName).OrderBy(x => x));
+            string log = host.Text(Directory.GetFiles(data.MainModel.RvtFolder, "*.log").Single());
+            Assert.True(log.IndexOf("Processing Site") < log.IndexOf("Processing Small"));
         }
     }
 }
