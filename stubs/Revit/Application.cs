@@ -226,10 +226,6 @@ namespace Autodesk.Revit.UI
             RibbonTabs[tabName].Add(panel);
             return panel;
         }
-
-        public List<RibbonPanel> GetRibbonPanels(string tabName) => RibbonTabs[tabName];
-
-        internal bool HasDialogHandlers => DialogBoxShowing != null;
     }
 
     public class RibbonPanel

@@ -17,8 +17,6 @@ namespace Autodesk.Revit.DB
 
         public long Value { get; }
 
-        public int IntegerValue => (int)Value;
-
         internal static ElementId Parse(string text) => string.IsNullOrEmpty(text) ? InvalidElementId : new ElementId(long.Parse(text));
 
         public bool Equals(ElementId other) => other is not null && other.Value == Value;

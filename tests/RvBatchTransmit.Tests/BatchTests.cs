@@ -38,6 +38,7 @@ namespace RvBatchTransmit.Tests
             Assert.Contains("Batch Transmit: All files have been processed.", host.Dialogs.ToString());
             Assert.Contains("Created a temporary export view.", BatchUtilities.GetCurrentIdlingService().Lines);
             Assert.Equal(TransmitState.Normal, RvBatchTransmit.App.Session.ProgressStatus);
+            Assert.Equal(Autodesk.Revit.UI.Result.Succeeded, new App().OnShutdown(RvBatchTransmit.App.Session.UiControlledApplication));
         }
     
         private static string Run(Host host, AppData data, string model)
