@@ -19,6 +19,7 @@ namespace ExternalEvents
     {
         private readonly ListBox _files = new ListBox { DisplayMemberPath = nameof(FileItem.Name), Height = 120 };
         private readonly TextBlock _siteFile = new TextBlock();
+        private readonly TextBlock _status = new TextBlock();
         private readonly ProgressBar _progress = new ProgressBar { Height = 14 };
         private readonly ListBox _log = new ListBox { Height = 120 };
 
@@ -66,7 +67,7 @@ namespace ExternalEvents
 
             var root = new DockPanel();
             DockPanel.SetDock(buttons, Dock.Bottom);
-            var progress = Stack(_progress, _log);
+            var progress = Stack(_status, _progress, _log);
             DockPanel.SetDock(progress, Dock.Bottom);
             root.Children.Add(buttons);
             root.Children.Add(progress);
@@ -192,8 +193,9 @@ namespace ExternalEvents
         private void ShowProgress()
         {
             LogWriter log = BatchUtilities.GetCurrentIdlingService();
-            bool processing = RvBatchTransmit.App.Session.ProgressStatus == TransmitState.Processing;
+            bool processing = RvBatchTransmit.App.Session.ProgressStatus == TransmitState.Processing && log.IsRunning;
             _progress.Visibility = processing ? Visibility.Visible : Visibility.Hidden;
+            _status.Text = $"{log.Title} {log.FinishedCount}/{log.FileCount} {log.LogFile}";
             _progress.Maximum = Math.Max(1, log.FileCount);
             _progress.Value = log.FinishedCount;
             if (_log.Items.Count != log.Lines.Count) _log.ItemsSource = log.Lines.ToList();

@@ -13,7 +13,6 @@ namespace RvBatchTransmit.DataModels
         public string Title { get; private set; }
         public int FileCount { get; private set; }
         public int FinishedCount { get; private set; }
-        public string Folder { get; private set; }
         public string LogFile { get; private set; }
         public bool IsRunning { get; private set; }
 
@@ -23,7 +22,6 @@ namespace RvBatchTransmit.DataModels
             Title = title;
             FileCount = fileCount;
             FinishedCount = 0;
-            Folder = folder;
             LogFile = logFile;
             _cancelRequested = false;
             IsRunning = true;
