@@ -281,11 +281,6 @@ namespace Autodesk.Revit.DB
         internal override ViewType DefaultViewType => ViewType.DraftingView;
     }
 
-    public class ViewSection : View
-    {
-        internal override ViewType DefaultViewType => ViewType.Section;
-    }
-
     public class ViewSchedule : View
     {
         internal override ViewType DefaultViewType => ViewType.Schedule;

@@ -66,7 +66,7 @@ namespace RvBatchTransmit.Tests
             string copy = Run(host, data, host.Model("Views.rvt", Building
                 + "<ViewPlan Id=\"10\" Name=\"Keep Ceiling\" ViewType=\"CeilingPlan\" /><ViewPlan Id=\"11\" Name=\"Lose Ceiling\" ViewType=\"CeilingPlan\" />"
                 + "<ViewPlan Id=\"12\" Name=\"Level 1 WIP\" /><ViewPlan Id=\"13\" Name=\"Level 1 Copy 2\" /><View3D Id=\"14\" Name=\"{3D - bob}\" />"
-                + "<View3D Id=\"15\" Name=\"Model Check\" /><ViewSection Id=\"16\" Name=\"Section 3\" /><ViewSection Id=\"17\" Name=\"Section A-A\" />"
+                + "<View3D Id=\"15\" Name=\"Model Check\" /><View Id=\"16\" Name=\"Section 3\" ViewType=\"Section\" /><View Id=\"17\" Name=\"Section A-A\" ViewType=\"Section\" />"
                 + "<ViewDrafting Id=\"18\" Name=\"Drafting 1\" /><ViewDrafting Id=\"19\" Name=\"Empty Notes\" />"
                 + "<ViewDrafting Id=\"20\" Name=\"Notes\" /><Element Id=\"21\" Name=\"Note\" Category=\"OST_DetailComponents\" OwnerViewId=\"20\" />"
                 + "<ViewSheet Id=\"30\" Name=\"Plans\" SheetNumber=\"A100\" Views=\"5\" /><ViewSheet Id=\"31\" Name=\"Empty\" SheetNumber=\"A101\" />"
