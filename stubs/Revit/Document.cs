@@ -141,8 +141,6 @@ namespace Autodesk.Revit.DB
     {
         internal readonly List<Document> Items = new List<Document>();
 
-        public int Size => Items.Count;
-
         public IEnumerator<Document> GetEnumerator() => Items.ToList().GetEnumerator();
 
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
