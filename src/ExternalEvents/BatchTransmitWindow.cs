@@ -30,10 +30,12 @@ namespace ExternalEvents
             Height = 820;
             Build();
 
-            var timer = new DispatcherTimer { Interval = TimeSpan.FromMilliseconds(500) };
-            timer.Tick += (s, e) => ShowProgress();
-            timer.Start();
-            Closed += (s, e) => timer.Stop();
+            // The runs hold this thread: show each change at Background priority, after the queued input and rendering.
+            LogWriter log = BatchUtilities.GetCurrentIdlingService();
+            Action listener = () => Dispatcher.Invoke(ShowProgress, DispatcherPriority.Background);
+            log.Changed += listener;
+            Closed += (s, e) => log.Changed -= listener;
+            ShowProgress();
         }
 
         private void Build()

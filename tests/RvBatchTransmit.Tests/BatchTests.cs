@@ -123,6 +123,25 @@ namespace RvBatchTransmit.Tests
         }
 
         [Fact]
+        public void CancelClickedAfterTheFirstFileStopsTheBatch()
+        {
+            using var host = new Host();
+            var data = host.Start();
+            host.AddFile(host.Model("A.rvt", Building));
+            host.AddFile(host.Model("B.rvt", Building + "<ViewPlan Id=\"7\" Name=\"Level 2\" />"));
+            host.AddFile(host.Model("C.rvt", Building + "<ViewPlan Id=\"7\" Name=\"Level 2\" /><ViewPlan Id=\"8\" Name=\"Level 3\" />"));
+            LogWriter log = BatchUtilities.GetCurrentIdlingService();
+            System.Action window = () => { if (log.IsRunning && log.FinishedCount == 1) log.Cancel(); };
+            log.Changed += window;
+            try { RvBatchTransmit.App.CommandHandler.Post(PropertyKeys.BatchCommand()); }
+            finally { log.Changed -= window; }
+
+            Assert.Equal(new[] { "A.rvt" }, Directory.GetFiles(data.MainModel.RvtFolder, "*.rvt").Select(Path.GetFileName));
+            Assert.False(log.IsRunning);
+            Assert.Equal(TransmitState.Normal, RvBatchTransmit.App.Session.ProgressStatus);
+        }
+
+        [Fact]
         public void MissingOtherVersionAndUnreadableFilesAreReportedAndTheSiteFileGoesFirst()
         {
             using var host = new Host();

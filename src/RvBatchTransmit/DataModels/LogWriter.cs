@@ -1,9 +1,11 @@
+using System;
 using System.Collections.Generic;
 
 namespace RvBatchTransmit.DataModels
 {
     /// <summary>
-    ///     The progress log of a run: its title, its lines and how many files are done. The window shows it.
+    ///     The progress log of a run: its title, its lines and how many files are done. The window shows it each time it
+    ///     changes.
     /// </summary>
     public class LogWriter
     {
@@ -16,6 +18,8 @@ namespace RvBatchTransmit.DataModels
         public string LogFile { get; private set; }
         public bool IsRunning { get; private set; }
 
+        public event Action Changed;
+
         public void RegisterProcessingWindow(BatchUtilities session, string title, int fileCount, object owner, string folder, string logFile)
         {
             Lines.Clear();
@@ -25,6 +29,7 @@ namespace RvBatchTransmit.DataModels
             LogFile = logFile;
             _cancelRequested = false;
             IsRunning = true;
+            Changed?.Invoke();
         }
 
         // level: 1 a file is finished, 0 a message, -1 a file is set aside for the second pass
@@ -34,6 +39,7 @@ namespace RvBatchTransmit.DataModels
             if (message != null) Lines.Add(message);
             if (level == 1) FinishedCount++;
             else if (level == -1) FileCount++;
+            Changed?.Invoke();
 
             return _cancelRequested ? PromptResult.Cancelled : PromptResult.Ok;
         }
@@ -42,12 +48,17 @@ namespace RvBatchTransmit.DataModels
 
         public bool CheckIfCancelled() => _cancelRequested;
 
-        public void CloseWindow() => IsRunning = false;
+        public void CloseWindow()
+        {
+            IsRunning = false;
+            Changed?.Invoke();
+        }
 
         public void UnRegisterWindow()
         {
             IsRunning = false;
             _cancelRequested = false;
+            Changed?.Invoke();
         }
     }
 }
