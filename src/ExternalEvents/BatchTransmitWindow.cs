@@ -41,6 +41,8 @@ namespace ExternalEvents
         private void Build()
         {
             AppData data = RvBatchTransmit.App.Data;
+            // A rebuild (after an import) takes the kept fields out of the panels of the earlier build first.
+            foreach (FrameworkElement kept in new FrameworkElement[] { _files, _siteFile, _status, _progress, _log }) (kept.Parent as Panel)?.Children.Remove(kept);
             _files.ItemsSource = data.FileModel.FileCollection;
             _siteFile.Text = "Site file: " + data.FileModel.SelectedSiteFile?.Name;
 

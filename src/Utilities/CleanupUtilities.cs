@@ -239,7 +239,7 @@ namespace App.TextRecords
                     if (namesInput != null)
                     {
                         ViewSheet sheet = document.GetElement(s.OwnerViewId) as ViewSheet;
-                        if (sheet != null && sheet.Name.Trim().ToLower() == namesInput)
+                        if (sheet != null && viewNamesToKeep.Contains(sheet.Name.Trim().ToLower()))
                         {
                             viewIdsToKeep.Add(scheduleId);
                         }
@@ -287,8 +287,8 @@ namespace App.TextRecords
                 {
                     Parameter para1 = v.get_Parameter(BuiltInParameter.VIEWER_SHEET_NUMBER);
                     Parameter para2 = v.get_Parameter(BuiltInParameter.VIEWER_SHEET_NAME);
-                    string sheetName = para1.AsString();
-                    string sheetNumber = para2.AsString();
+                    string sheetName = para1?.AsString();
+                    string sheetNumber = para2?.AsString();
                     if (sheetName != null || sheetNumber != null)
                     {
                         continue;
@@ -439,7 +439,7 @@ namespace App.TextRecords
             {
                 transaction.Start();
                 FilteredElementCollector col = new FilteredElementCollector(document).OfClass(typeof(Group));
-                foreach (Element e in col)
+                foreach (Element e in col.ToList())
                 {
                     string typeName = e.get_Parameter(BuiltInParameter.ELEM_TYPE_PARAM).AsValueString();
                     if (Regex.IsMatch(typeName.ToLower().Trim(), PropertyKeys.FJ()))
@@ -489,7 +489,7 @@ namespace App.TextRecords
             {
                 transaction.Start();
                 foreach (var element in new FilteredElementCollector(document)
-                             .WherePasses(categoryFilter).WhereElementIsNotElementType())
+                             .WherePasses(categoryFilter).WhereElementIsNotElementType().ToList())
                 {
                     if (element.WorksetId.IntegerValue != hiddenWorksetId)
                     {
@@ -1169,7 +1169,6 @@ namespace App.TextRecords
                     string idss = string.Join(PropertyKeys.Fz(), elementIds.Except(elementsToDelete)
                         .Select(a => a.ToString()));
                     TransmitWorkflow.AppendLog(PropertyKeys.fA() + idss, null);
-                    return;
                 }
             }
 
@@ -1304,13 +1303,13 @@ namespace App.TextRecords
             {
                 int id = ElementIdConverter.x6d58bcd61c285530(element.Id);
                 // struct
-                if (!usedStructuralAssetIds.Contains(id))
+                if (!usedStructuralAssetIds.Contains(id) && !usedThermalAssetIds.Contains(id))
                 {
                     structPropertySetElementIdsToPurge.Add(element.Id);
                 }
 
                 // heat
-                if (!usedThermalAssetIds.Contains(id))
+                if (!usedThermalAssetIds.Contains(id) && !usedStructuralAssetIds.Contains(id))
                 {
                     heatPropertySetElementIdsToPurge.Add(element.Id);
                 }
@@ -1527,7 +1526,7 @@ namespace App.TextRecords
             {
                 XYZ temp = importFBbox.Min;
                 importFBbox.Min = new XYZ(importFBbox.Min.X, importFBbox.Max.Y, 0);
-                importFBbox.Max = new XYZ(temp.X, importFBbox.Min.Y, 0);
+                importFBbox.Max = new XYZ(importFBbox.Max.X, temp.Y, 0);
             }
 
             bool visible = !(importFBbox.Min.X > cropBoxBoundingBox.Max.X
@@ -1727,8 +1726,8 @@ namespace App.TextRecords
 
                 Parameter para1 = item.get_Parameter(BuiltInParameter.VIEWER_SHEET_NUMBER);
                 Parameter para2 = item.get_Parameter(BuiltInParameter.VIEWER_SHEET_NAME);
-                string sheetName = para1.AsString();
-                string sheetNumber = para2.AsString();
+                string sheetName = para1?.AsString();
+                string sheetNumber = para2?.AsString();
                 if (sheetName == null && sheetNumber == null)
                 {
                     viewsToPurge.Add(item.Id);

@@ -17,6 +17,9 @@ namespace Autodesk.Revit.DB
 
         internal Application Application;
 
+        // Counts deletions: an element iterator cannot proceed past a change of the model.
+        internal int Changes;
+
         private bool isValid = true;
 
         public override bool IsValidObject => isValid;
@@ -59,6 +62,7 @@ namespace Autodesk.Revit.DB
             void Remove(Element e)
             {
                 if (!Elements.Remove(e)) return;
+                Changes++;
                 deleted.Add(e.Id);
                 Elements.Where(d => d.OwnerViewId == e.Id || d.GetTypeId() == e.Id).ToList().ForEach(Remove);
             }
@@ -148,11 +152,12 @@ namespace Autodesk.Revit.DB
 
     public class FilteredElementCollector : IEnumerable<Element>, IDisposable
     {
+        private readonly Document document;
         private IEnumerable<Element> elements;
 
-        public FilteredElementCollector(Document document) { elements = document.Elements.ToList(); }
+        public FilteredElementCollector(Document document) { this.document = document; elements = document.Elements.ToList(); }
 
-        public FilteredElementCollector(Document document, ElementId viewId) { elements = document.Elements.Where(e => e.OwnerViewId == viewId).ToList(); }
+        public FilteredElementCollector(Document document, ElementId viewId) { this.document = document; elements = document.Elements.Where(e => e.OwnerViewId == viewId).ToList(); }
 
         private FilteredElementCollector Where(Func<Element, bool> predicate)
         {
@@ -174,7 +179,15 @@ namespace Autodesk.Revit.DB
 
         public int GetElementCount() => elements.Count();
 
-        public IEnumerator<Element> GetEnumerator() => elements.GetEnumerator();
+        public IEnumerator<Element> GetEnumerator()
+        {
+            int changes = document.Changes;
+            foreach (var element in elements)
+            {
+                yield return element;
+                if (document.Changes != changes) throw new InvalidOperationException("The iterator cannot proceed due to changes made to the Revit model.");
+            }
+        }
 
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
 
@@ -281,7 +294,9 @@ namespace Autodesk.Revit.DB
 
     public static class WorksharingUtils
     {
-        public static ICollection<ElementId> CheckoutElements(Document document, ICollection<ElementId> elementIds) => elementIds;
+        // An element that another user has borrowed (its Owner) cannot be checked out.
+        public static ICollection<ElementId> CheckoutElements(Document document, ICollection<ElementId> elementIds) =>
+            elementIds.Where(id => document.GetElement(id)?.Get("Owner") == null).ToList();
 
         public static void RelinquishOwnership(Document document, RelinquishOptions generalCategories, TransactWithCentralOptions options) { }
     }

@@ -251,6 +251,8 @@ namespace Autodesk.Revit.DB
 
         public override Parameter get_Parameter(BuiltInParameter parameter)
         {
+            // Schedules and legends, which can stand on several sheets, have no sheet parameters.
+            if (parameter is BuiltInParameter.VIEWER_SHEET_NUMBER or BuiltInParameter.VIEWER_SHEET_NAME && ViewType is ViewType.Schedule or ViewType.Legend) return null;
             var sheet = Doc?.Elements.OfType<ViewSheet>().FirstOrDefault(s => s.GetAllPlacedViews().Contains(Id));
             if (parameter == BuiltInParameter.VIEWER_SHEET_NUMBER) return new Parameter(() => sheet?.SheetNumber, null);
             if (parameter == BuiltInParameter.VIEWER_SHEET_NAME) return new Parameter(() => sheet?.Name, null);

@@ -1,3 +1,4 @@
+using App.CodeTables;
 using System.IO;
 using System.Linq;
 using Autodesk.Revit.DB;
@@ -70,12 +71,66 @@ namespace RvBatchTransmit.Tests
                 + "<ViewDrafting Id=\"18\" Name=\"Drafting 1\" /><ViewDrafting Id=\"19\" Name=\"Empty Notes\" />"
                 + "<ViewDrafting Id=\"20\" Name=\"Notes\" /><Element Id=\"21\" Name=\"Note\" Category=\"OST_DetailComponents\" OwnerViewId=\"20\" />"
                 + "<ViewSheet Id=\"30\" Name=\"Plans\" SheetNumber=\"A100\" Views=\"5\" /><ViewSheet Id=\"31\" Name=\"Empty\" SheetNumber=\"A101\" />"
-                + "<ViewSheet Id=\"32\" Name=\"Spare\" SheetNumber=\"A900\" /><ViewSheet Id=\"33\" Name=\"Cover Sheet\" SheetNumber=\"A000\" />"));
+                + "<ViewSheet Id=\"32\" Name=\"Spare\" SheetNumber=\"A900\" /><ViewSheet Id=\"33\" Name=\"Cover Sheet\" SheetNumber=\"A000\" />"
+                + "<ViewSheet Id=\"34\" Name=\"Other\" SheetNumber=\"A200\" /><ViewSchedule Id=\"35\" Name=\"Door Schedule\" /><ScheduleSheetInstance Id=\"36\" ScheduleId=\"35\" OwnerViewId=\"34\" />"));
 
-            foreach (string kept in new[] { "\"Level 1\"", "Keep Ceiling", "Model Check", "Section A-A", "\"Notes\"", "\"Plans\"", "\"Spare\"", "Cover Sheet" })
+            foreach (string kept in new[] { "\"Level 1\"", "Keep Ceiling", "Model Check", "Section A-A", "\"Notes\"", "\"Plans\"", "\"Spare\"", "Cover Sheet", "Door Schedule" })
                 Assert.Contains(kept, copy);
             foreach (string purged in new[] { "Lose Ceiling", "WIP", "Copy 2", "bob", "Section 3", "Drafting 1", "Empty Notes", "\"Empty\"" })
                 Assert.DoesNotContain(purged, copy);
+        }
+
+        [Fact]
+        public void SchedulesAndLegendsOffSheetsArePurgedWhenViewsOnSheetsAreKept()
+        {
+            using var host = new Host();
+            var data = host.Start();
+            Tick(data, ViewType.FloorPlan, ViewType.ThreeD);
+            data.ViewsToKeepVM.KeepViewsOnSheets = true;
+
+            string copy = Run(host, data, host.Model("Schedules.rvt", Building
+                + "<ViewSchedule Id=\"10\" Name=\"Loose Schedule\" /><View Id=\"11\" Name=\"Loose Legend\" ViewType=\"Legend\" />"
+                + "<ViewSchedule Id=\"12\" Name=\"Placed Schedule\" /><ViewSheet Id=\"13\" Name=\"Plans\" SheetNumber=\"A100\" Views=\"5\" />"
+                + "<ScheduleSheetInstance Id=\"14\" ScheduleId=\"12\" OwnerViewId=\"13\" />"));
+
+            Assert.Contains("Placed Schedule", copy);
+            Assert.DoesNotContain("Loose Schedule", copy);
+            Assert.DoesNotContain("Loose Legend", copy);
+        }
+
+        [Fact]
+        public void ArrayGroupsAreUngroupedAndGroupedLevelsMoveToTheLevelsAndGridsWorkset()
+        {
+            using var host = new Host();
+            var data = host.Start();
+            (data.MainModel.ExplodeArrays, data.MainModel.CommonLevelsGridsWorkset) = (true, true);
+
+            string copy = Run(host, data, host.Model("Groups.rvt", Building
+                + "<Group Id=\"10\" Name=\"Array 1\" ELEM_TYPE_PARAM=\"Array Group 1\" /><Wall Id=\"11\" Name=\"Arrayed wall\" Category=\"OST_Walls\" GroupId=\"10\" />"
+                + "<Group Id=\"12\" Name=\"Array 2\" ELEM_TYPE_PARAM=\"Array Group 2\" /><Group Id=\"13\" Name=\"Datum Group\" ELEM_TYPE_PARAM=\"Datums\" />"
+                + "<Level Id=\"14\" Name=\"Level 2\" Category=\"OST_Levels\" GroupId=\"13\" />", "Version=\"2026\" Workshared=\"true\""));
+
+            var model = System.Xml.Linq.XElement.Parse(copy);
+            var workset = model.Elements("Workset").Single(w => (string)w.Attribute("Name") == "Shared Levels and Grids");
+            Assert.Empty(model.Elements("Group"));
+            Assert.Contains("Arrayed wall", copy);
+            Assert.All(model.Elements("Level"), level => Assert.Equal((string)workset.Attribute("Id"), (string)level.Attribute("WorksetId")));
+        }
+
+        [Fact]
+        public void ElementsBorrowedByAnotherUserAreReportedAndTheOthersAreStillDeleted()
+        {
+            using var host = new Host();
+            var data = host.Start();
+            data.MainModel.RvtOpenMethod = RvtOpenMethod.Local;
+
+            string copy = Run(host, data, host.Model("Borrowed.rvt", Building
+                + "<Room Id=\"10\" Name=\"Unplaced Room\" Category=\"OST_Rooms\" /><Room Id=\"11\" Name=\"Borrowed Room\" Category=\"OST_Rooms\" Owner=\"someone\" />",
+                "Version=\"2026\" Workshared=\"true\""));
+
+            Assert.DoesNotContain("Unplaced Room", copy);
+            Assert.Contains("Borrowed Room", copy);
+            Assert.Contains("Could not check out 1 elements in PurgeElements.", BatchUtilities.GetCurrentIdlingService().Lines);
         }
 
         [Fact]
@@ -120,6 +175,33 @@ namespace RvBatchTransmit.Tests
             Assert.Equal(new[] { "N_AB-CD-EF_Export A.nwc", "N_AB-CD-EF_Export_B.nwc" }, Directory.GetFiles(options.NwcFolder).Select(Path.GetFileName).OrderBy(x => x));
             Assert.Contains("View: Export/B", host.Text(options.IfcFolder, "Export_B", "AB-CD-EF.ifc"));
             Assert.Contains("View: {3D}", host.Text(options.DwgFolder, "AB-CD-EF_D.dwg"));
+        }
+
+        [Fact]
+        public void ExistingExportsAreSkippedViewByViewAndTheWindowHookIsReleased()
+        {
+            using var host = new Host();
+            var data = host.Start();
+            var options = data.MainModel;
+            (options.NwcViewSelectionMode, options.NwcViewSearchString, options.NwcFileNameType, options.OverwriteNwcFile) = (ViewSelectionMode.Multiple, "Export", FileNameType.AppendViewName, false);
+            (options.DwgRequired, options.DwgViewSelectionMode, options.DwgViewSearchString, options.DwgFileNameType, options.OverwriteDwgFile) = (true, ViewSelectionMode.Multiple, "Export", FileNameType.AppendViewName, false);
+            data.ViewsToKeepVM.ViewNamesToKeep = "Export A, Export B";
+            // The names that the add-in looks for: Windows' file names ignore the case of the extension.
+            File.WriteAllText(Path.Combine(host.Folder("out/nwc"), "M_Export A.NWC"), "earlier");
+            File.WriteAllText(Path.Combine(host.Folder("out/dwg"), "M_Export A.DWG"), "earlier");
+            NativeMethods.HookProc hook = (code, w, l) => 0;
+            nint free = NativeMethods.SetWindowsHookEx(LevelCode.Cbt, hook, 0, 0);
+            NativeMethods.UnhookWindowsHookEx(free);
+
+            Run(host, data, host.Model("M.rvt", Building + "<View3D Id=\"7\" Name=\"Export A\" /><View3D Id=\"8\" Name=\"Export B\" />"));
+
+            Assert.False(File.Exists(Path.Combine(options.NwcFolder, "M_Export A.nwc")));
+            Assert.False(File.Exists(Path.Combine(options.DwgFolder, "M_Export A.dwg")));
+            Assert.Contains("View: Export B", host.Text(options.NwcFolder, "M_Export B.nwc"));
+            Assert.Contains("View: Export B", host.Text(options.DwgFolder, "M_Export B.dwg"));
+            nint next = NativeMethods.SetWindowsHookEx(LevelCode.Cbt, hook, 0, 0);
+            NativeMethods.UnhookWindowsHookEx(next);
+            Assert.Equal(free, next);
         }
 
         [Fact]

@@ -895,7 +895,7 @@ namespace App.TextRecords
                 if (!viewModel.OverwriteNwcFile && File.Exists(filePath))
                 {
                     WriteLog(null, PropertyKeys.dP(), 0);
-                    return;
+                    continue;
                 }
 
                 try
@@ -906,7 +906,7 @@ namespace App.TextRecords
                 {
                     WriteLog(null, PropertyKeys.dp(), 0);
                     ex.LogException(false, null);
-                    return;
+                    break;
                 }
             }
 
@@ -1196,7 +1196,7 @@ namespace App.TextRecords
                     if (!viewModel.OverwriteDwgFile && File.Exists(filePath))
                     {
                         WriteLog(null, PropertyKeys.EK(), 0);
-                        return;
+                        continue;
                     }
 
                     List<ElementId> viewIds = new List<ElementId>() { view.Id };
@@ -1211,7 +1211,7 @@ namespace App.TextRecords
                     {
                         WriteLog(null, PropertyKeys.EL(), 0);
                         ex.LogException(false, null);
-                        return;
+                        break;
                     }
                 }
 
@@ -1402,6 +1402,7 @@ namespace App.TextRecords
             catch (Exception)
             {
                 AppendLog(PropertyKeys.Ex());
+                windowScope.xcae7d57bc067a514();
                 return;
             }
 
