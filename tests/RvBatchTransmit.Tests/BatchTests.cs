@@ -1,6 +1,6 @@
-using App.CodeTables;
 using System.IO;
 using System.Linq;
+using App.CodeTables;
 using Autodesk.Revit.DB;
 using RvBatchTransmit.Components.Enums;
 using RvBatchTransmit.DataModels;
@@ -90,7 +90,7 @@ namespace RvBatchTransmit.Tests
 
             string copy = Run(host, data, host.Model("Schedules.rvt", Building
                 + "<ViewSchedule Id=\"10\" Name=\"Loose Schedule\" /><View Id=\"11\" Name=\"Loose Legend\" ViewType=\"Legend\" />"
-                + "<ViewSchedule Id=\"12\" Name=\"Placed Schedule\" /><ViewSheet Id=\"13\" Name=\"Plans\" SheetNumber=\"A100\" Views=\"5\" />"
+                + "<ViewSchedule Id=\"12\" Name=\"Placed Schedule\" /><ViewSheet Id=\"13\" Name=\"Plans\" SheetNumber=\"A100\" />"
                 + "<ScheduleSheetInstance Id=\"14\" ScheduleId=\"12\" OwnerViewId=\"13\" />"));
 
             Assert.Contains("Placed Schedule", copy);
