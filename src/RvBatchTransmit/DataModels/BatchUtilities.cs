@@ -8,8 +8,8 @@ using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 using Licensing;
 using RvUtils.Components;
-using x2b6cd9a69e21460b;
-using x48f48d1623759550;
+using App.CodeTables;
+using RvBatchTransmit.Helpers;
 using Application = Autodesk.Revit.ApplicationServices.Application;
 
 namespace RvBatchTransmit.DataModels

@@ -1,12 +1,9 @@
 using System;
-using System.IO;
 using System.Runtime.InteropServices;
-using App.CodeTables;
-using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 using RvBatchTransmit.DataModels;
 
-namespace x2b6cd9a69e21460b
+namespace App.CodeTables
 {
     /// <summary>
     ///     Revit's main window: its handle, the add-in's subclass of it and the add-in's ribbon panel.
@@ -51,56 +48,6 @@ namespace x2b6cd9a69e21460b
             const string tabName = "RvBatchTransmit";
             application.CreateRibbonTab(tabName);
             return application.CreateRibbonPanel(tabName, "Transmit");
-        }
-    }
-}
-
-namespace x48f48d1623759550
-{
-    /// <summary>
-    ///     Writes the add-in's exceptions to its error log, and shows them when asked.
-    /// </summary>
-    public class ExceptionForm
-    {
-        private static readonly object _sync = new object();
-        private readonly BatchUtilities _session;
-
-        public ExceptionForm(BatchUtilities session)
-        {
-            _session = session;
-        }
-
-        public void Catch(Exception ex, string information, bool show)
-        {
-            lock (_sync)
-            {
-                File.AppendAllText(Path.Combine(_session.i, _session.ExeName + ".log"),
-                    $"{DateTime.Now:yyyy-MM-dd HH:mm:ss} {information}\n{ex}\n\n");
-            }
-
-            if (show) TaskDialog.Show(_session.ExeName, ex.Message + "\n" + information);
-        }
-    }
-}
-
-namespace qa
-{
-    /// <summary>
-    ///     Loads a family over the one in the project, keeping the project's parameter values.
-    /// </summary>
-    public class FamilyLoadOptions : IFamilyLoadOptions
-    {
-        public bool OnFamilyFound(bool familyInUse, out bool overwriteParameterValues)
-        {
-            overwriteParameterValues = false;
-            return true;
-        }
-
-        public bool OnSharedFamilyFound(Family sharedFamily, bool familyInUse, out FamilySource source, out bool overwriteParameterValues)
-        {
-            source = FamilySource.Family;
-            overwriteParameterValues = false;
-            return true;
         }
     }
 }
