@@ -180,7 +180,7 @@ namespace ExternalEvents
             AppData imported = AppData.Load(dialog.FileName);
             if (imported == null)
             {
-                MessageBox.Show(this, dialog.FileName + " is not an RvBatchTransmit settings file.", PropertyKeys.I());
+                MessageBox.Show(this, dialog.FileName + " is not an RvBatchTransmit settings file.", PropertyKeys.MessageTitle());
                 return;
             }
             RvBatchTransmit.App.Data = imported;

@@ -83,10 +83,10 @@ namespace App.TextRecords
                 var unusedElementIds = GetUnusedElementIds(document);
                 if (unusedElementIds.Count > 0)
                 {
-                    using (Transaction transaction = new Transaction(document, PropertyKeys.Fd()))
+                    using (Transaction transaction = new Transaction(document, PropertyKeys.PurgeUnusedElementsTransaction()))
                     {
                         transaction.Start();
-                        DeleteElements(document, unusedElementIds.ToList(), PropertyKeys.Dq());
+                        DeleteElements(document, unusedElementIds.ToList(), PropertyKeys.PurgeElementsStep());
                         transaction.Commit();
                     }
                 }
@@ -110,7 +110,7 @@ namespace App.TextRecords
 
             if (idsToPurge.Count == 0) return;
 
-            using (Transaction t = new Transaction(document, PropertyKeys.FE()))
+            using (Transaction t = new Transaction(document, PropertyKeys.Delete2dCadTransaction()))
             {
                 t.Start();
                 foreach (var id in idsToPurge)
@@ -149,7 +149,7 @@ namespace App.TextRecords
             foreach (var workset in filteredWorksetCollector)
             {
                 string worksetName = workset.Name.ToLower().Trim();
-                if (worksetName == PropertyKeys.Fe())
+                if (worksetName == PropertyKeys.CadLinksWorksetMatch())
                 {
                     gridsAndLevelWorksetId = workset.Id.IntegerValue;
                     break;
@@ -162,7 +162,7 @@ namespace App.TextRecords
                 // создаем рабочий набор, если он не найден
                 if (gridsAndLevelWorksetId == -1)
                 {
-                    gridsAndLevelWorksetId = Workset.Create(document, PropertyKeys.FF()).Id.IntegerValue;
+                    gridsAndLevelWorksetId = Workset.Create(document, PropertyKeys.CadLinksWorksetName()).Id.IntegerValue;
                 }
 
                 FilteredElementCollector col = new FilteredElementCollector(document).OfClass(typeof(ImportInstance));
@@ -209,7 +209,7 @@ namespace App.TextRecords
             string namesInput = RvBatchTransmit.App.Data.ViewsToKeepVM.ViewNamesToKeep;
             if (namesInput != null)
             {
-                string[] splittedNamesInput = namesInput.Split(new string[] { PropertyKeys.Ff(), PropertyKeys.FG(), PropertyKeys.Dm() }, StringSplitOptions.None);
+                string[] splittedNamesInput = namesInput.Split(new string[] { PropertyKeys.Comma(), PropertyKeys.Semicolon(), PropertyKeys.NewLine() }, StringSplitOptions.None);
                 foreach (var item in splittedNamesInput)
                 {
                     var formattedName = item.Trim().ToLower();
@@ -296,10 +296,10 @@ namespace App.TextRecords
             }
 
             var viewsToPurgeWithoutNulls = viewsToPurge.Where(id => !viewIdsToKeep.Contains(ElementIdConverter.x6d58bcd61c285530(id))).ToList();
-            using (Transaction transaction = new Transaction(document, PropertyKeys.Fg()))
+            using (Transaction transaction = new Transaction(document, PropertyKeys.PurgeViewsTransaction()))
             {
                 transaction.Start();
-                DeleteElements(document, viewsToPurgeWithoutNulls, PropertyKeys.DO());
+                DeleteElements(document, viewsToPurgeWithoutNulls, PropertyKeys.PurgeViewsStep());
                 transaction.Commit();
             }
         }
@@ -319,7 +319,7 @@ namespace App.TextRecords
             string sheetNumberFromUserInput = RvBatchTransmit.App.Data.SheetsToKeepVM.SheetNumbersToKeep;
             if (sheetNumberFromUserInput != null)
             {
-                string[] splittedSheetNumberInput = sheetNumberFromUserInput.Split(new string[] { PropertyKeys.Ff(), PropertyKeys.FG(), PropertyKeys.Dm() }, StringSplitOptions.None);
+                string[] splittedSheetNumberInput = sheetNumberFromUserInput.Split(new string[] { PropertyKeys.Comma(), PropertyKeys.Semicolon(), PropertyKeys.NewLine() }, StringSplitOptions.None);
                 foreach (var item in splittedSheetNumberInput)
                 {
                     var formattedSheetNumber = item.Trim().ToLower();
@@ -343,7 +343,7 @@ namespace App.TextRecords
                 }
 
                 string sheetNameLower = s.Name.ToLower();
-                if (sheetNameLower.Contains(PropertyKeys.FH()) && sheetNameLower.Contains(PropertyKeys.Fh()))
+                if (sheetNameLower.Contains(PropertyKeys.CoverName()) && sheetNameLower.Contains(PropertyKeys.SheetName()))
                 {
                     continue;
                 }
@@ -363,10 +363,10 @@ namespace App.TextRecords
             }
 
             col.Dispose();
-            using (Transaction transaction = new Transaction(document, PropertyKeys.FI()))
+            using (Transaction transaction = new Transaction(document, PropertyKeys.PurgeSheetsTransaction()))
             {
                 transaction.Start();
-                DeleteElements(document, sheetsToPurge, PropertyKeys.Fi());
+                DeleteElements(document, sheetsToPurge, PropertyKeys.PurgeSheetsStep());
                 transaction.Commit();
             }
         }
@@ -439,7 +439,7 @@ namespace App.TextRecords
                 foreach (Element e in col.ToList())
                 {
                     string typeName = e.get_Parameter(BuiltInParameter.ELEM_TYPE_PARAM).AsValueString();
-                    if (Regex.IsMatch(typeName.ToLower().Trim(), PropertyKeys.FJ()))
+                    if (Regex.IsMatch(typeName.ToLower().Trim(), PropertyKeys.ArrayGroupPattern()))
                     {
                         ((Group)e).UngroupMembers();
                     }
@@ -462,7 +462,7 @@ namespace App.TextRecords
             foreach (var workset in filteredWorksetCollector)
             {
                 string worksetName = workset.Name.ToLower();
-                if (worksetName.Contains(PropertyKeys.Fj()))
+                if (worksetName.Contains(PropertyKeys.LevelsAndGridsWorksetMatch()))
                 {
                     hiddenWorksetId = workset.Id.IntegerValue;
                     break;
@@ -471,10 +471,10 @@ namespace App.TextRecords
 
             if (hiddenWorksetId == -1)
             {
-                using (Transaction transaction = new Transaction(document, PropertyKeys.FK()))
+                using (Transaction transaction = new Transaction(document, PropertyKeys.CreateLevelsAndGridsWorksetTransaction()))
                 {
                     transaction.Start();
-                    hiddenWorksetId = Workset.Create(document, PropertyKeys.Fk()).Id.IntegerValue;
+                    hiddenWorksetId = Workset.Create(document, PropertyKeys.LevelsAndGridsWorksetName()).Id.IntegerValue;
                     transaction.Commit();
                 }
             }
@@ -509,7 +509,7 @@ namespace App.TextRecords
                         }
                         else
                         {
-                            string message = PropertyKeys.FL() + element.Id + PropertyKeys.Fl();
+                            string message = PropertyKeys.CouldNotMoveElement() + element.Id + PropertyKeys.ToItsWorkset();
                             TransmitWorkflow.WriteLog(null, message, 0);
                             TransmitWorkflow.AppendLog(message, null);
                         }
@@ -532,7 +532,7 @@ namespace App.TextRecords
                 emptyIdsToPurge.Add(element.Id);
             }
 
-            using (Transaction transaction = new Transaction(document, PropertyKeys.FM()))
+            using (Transaction transaction = new Transaction(document, PropertyKeys.DeleteLinksTransaction()))
             {
                 transaction.Start();
                 foreach (var id in emptyIdsToPurge)
@@ -562,7 +562,7 @@ namespace App.TextRecords
                 emptyIdsToPurge.Add(element.Id);
             }
 
-            using (Transaction transaction = new Transaction(document, PropertyKeys.Fm()))
+            using (Transaction transaction = new Transaction(document, PropertyKeys.DeletePointCloudsTransaction()))
             {
                 transaction.Start();
                 foreach (var id in emptyIdsToPurge)
@@ -595,7 +595,7 @@ namespace App.TextRecords
                 emptyIdsToPurge.Add(element.Id);
             }
 
-            using (Transaction transaction = new Transaction(document, PropertyKeys.FM()))
+            using (Transaction transaction = new Transaction(document, PropertyKeys.DeleteLinksTransaction()))
             {
                 transaction.Start();
                 foreach (var id in emptyIdsToPurge)
@@ -636,12 +636,12 @@ namespace App.TextRecords
 
             XYZ position = PluginUtilities.x7e10b87318d3047d(surveyPoint);
             XYZ sharedPosition = PluginUtilities.x7e10b87318d3047d(sharedSurveyPoint);
-            string message = PropertyKeys.aE();
+            string message = string.Empty;
             if (TransmitWorkflow.OriginPoint == null || TransmitWorkflow.BasePoint == null)
             {
                 TransmitWorkflow.OriginPoint = position;
                 TransmitWorkflow.BasePoint = sharedPosition;
-                message = PropertyKeys.FN();
+                message = PropertyKeys.BasePointRecorded();
             }
 
             bool sameX = position.DistanceTo(TransmitWorkflow.OriginPoint) > CleanupUtilities.DistanceTolerance;
@@ -651,7 +651,7 @@ namespace App.TextRecords
                 var logInfo = new List<string>()
                 {
                     document.Title,
-                    message + PropertyKeys.cm(),
+                    message + PropertyKeys.ProjectBasePointSuffix(),
                     PluginUtilities.x175a380799fcbcfb(position.X).ToString(),
                     PluginUtilities.x175a380799fcbcfb(position.Y).ToString(),
                     PluginUtilities.x175a380799fcbcfb(position.Z).ToString(),
@@ -660,7 +660,7 @@ namespace App.TextRecords
                 var logInfo2 = new List<string>()
                 {
                     document.Title,
-                    message + PropertyKeys.cM(),
+                    message + PropertyKeys.SurveyPointSuffix(),
                     PluginUtilities.x175a380799fcbcfb(sharedPosition.X).ToString(),
                     PluginUtilities.x175a380799fcbcfb(sharedPosition.Y).ToString(),
                     PluginUtilities.x175a380799fcbcfb(sharedPosition.Z).ToString(),
@@ -685,24 +685,24 @@ namespace App.TextRecords
                          .WhereElementIsNotElementType())
             {
                 string sheetNameLower = f.Name.ToLower();
-                if (sheetNameLower.Contains(PropertyKeys.FH()) && sheetNameLower.Contains(PropertyKeys.Fh()))
+                if (sheetNameLower.Contains(PropertyKeys.CoverName()) && sheetNameLower.Contains(PropertyKeys.SheetName()))
                 {
                     return f.OwnerViewId;
                 }
             }
 
-            string fileName = string.Format(PropertyKeys.Fn(), TransmitWorkflow.PendingTaskCount.ToString());
+            string fileName = string.Format(PropertyKeys.TitleBlockFileNameFormat(), TransmitWorkflow.PendingTaskCount.ToString());
             var sheetPath = ExtractResourceFile(fileName);
             IFamilyLoadOptions lo = new FamilyLoadOptions();
             Family f2 = null;
-            using (Transaction transaction = new Transaction(document, PropertyKeys.FO()))
+            using (Transaction transaction = new Transaction(document, PropertyKeys.CreateSheetTransaction()))
             {
                 transaction.Start();
                 document.LoadFamily(sheetPath, lo, out f2);
                 ElementId titleBlockTypeId = f2.GetFamilySymbolIds().First();
                 ViewSheet viewSheet = ViewSheet.Create(document, titleBlockTypeId);
-                viewSheet.SheetNumber = PropertyKeys.Fo();
-                viewSheet.Name = PropertyKeys.dE();
+                viewSheet.SheetNumber = PropertyKeys.TransmittalSheetNumber();
+                viewSheet.Name = PropertyKeys.TransmittalSheetName();
                 transaction.Commit();
                 return viewSheet.Id;
             }
@@ -720,7 +720,7 @@ namespace App.TextRecords
             var col = TransmitWorkflow.CheckoutElementList(document, colStartViews.ToList());
             if (!col.Any())
             {
-                string message = PropertyKeys.FP();
+                string message = PropertyKeys.NoStartingViewSettings();
                 TransmitWorkflow.WriteLog(null, message, 0);
                 TransmitWorkflow.AppendLog(message, null);
             }
@@ -730,7 +730,7 @@ namespace App.TextRecords
                     .OfClass(typeof(View))
                     .WhereElementIsNotElementType()
                     .Cast<View>();
-                using (Transaction transaction = new Transaction(document, PropertyKeys.Fp()))
+                using (Transaction transaction = new Transaction(document, PropertyKeys.SetStartingViewTransaction()))
                 {
                     transaction.Start();
                     foreach (var element in col)
@@ -789,7 +789,7 @@ namespace App.TextRecords
                         .WherePasses(worksetFilter)
                         .WherePasses(notLevelsFilter)
                         .ToElementIds().ToList();
-                    DeleteElements(document, elementsOnHiddenWorkset, PropertyKeys.FR());
+                    DeleteElements(document, elementsOnHiddenWorkset, PropertyKeys.DeleteElementsInHiddenWorksetsStep());
                 }
 
                 transaction.Commit();
@@ -801,18 +801,18 @@ namespace App.TextRecords
             string sharedFilePath = null;
             if (TransmitWorkflow.PendingTaskCount < 2020)
             {
-                sharedFilePath = PropertyKeys.Fr();
+                sharedFilePath = PropertyKeys.SharedParameters2019FileName();
                 if (!File.Exists(sharedFilePath))
                 {
-                    sharedFilePath = ExtractResourceFile(PropertyKeys.FS());
+                    sharedFilePath = ExtractResourceFile(PropertyKeys.SharedParameters2019FileName());
                 }
             }
             else
             {
-                sharedFilePath = PropertyKeys.Fs();
+                sharedFilePath = PropertyKeys.SharedParametersFileName();
                 if (!File.Exists(sharedFilePath))
                 {
-                    sharedFilePath = ExtractResourceFile(PropertyKeys.FT());
+                    sharedFilePath = ExtractResourceFile(PropertyKeys.SharedParametersFileName());
                 }
             }
             
@@ -825,7 +825,7 @@ namespace App.TextRecords
             string tempPath = Path.Combine(RvBatchTransmit.App.Session.i, fileName);
             if (!File.Exists(tempPath))
             {
-                string pathPattern = string.Format(PropertyKeys.Ft(), fileName);
+                string pathPattern = string.Format(PropertyKeys.ResourceNameFormat(), fileName);
                 // write to temp
                 using (Stream item = Assembly.GetExecutingAssembly().GetManifestResourceStream(pathPattern))
                 {
@@ -875,7 +875,7 @@ namespace App.TextRecords
             ElementId phaseFilterId = null;
             foreach (Element element in new FilteredElementCollector(document).OfClass(typeof(PhaseFilter)))
             {
-                if (element.Name.ToLower() == PropertyKeys.FU())
+                if (element.Name.ToLower() == PropertyKeys.ShowCompletePhaseFilterName())
                 {
                     phaseFilterId = element.Id;
                     break;
@@ -923,7 +923,7 @@ namespace App.TextRecords
                 }
                 else
                 {
-                    string message = PropertyKeys.Fu();
+                    string message = PropertyKeys.CoordViewPhaseNotSet();
                     TransmitWorkflow.WriteLog(null, message, 0);
                     TransmitWorkflow.AppendLog(message, null);
                 }
@@ -938,7 +938,7 @@ namespace App.TextRecords
                     }
                     else
                     {
-                        string message = PropertyKeys.FV();
+                        string message = PropertyKeys.CoordViewPhaseFilterNotSet();
                         TransmitWorkflow.WriteLog(null, message, 0);
                         TransmitWorkflow.AppendLog(message, null);
                     }
@@ -977,7 +977,7 @@ namespace App.TextRecords
             foreach (var workset in filteredWorksetCollector)
             {
                 string worksetName = workset.Name.ToLower().Trim();
-                if (worksetName == PropertyKeys.Fv() || worksetName == PropertyKeys.FW())
+                if (worksetName == PropertyKeys.RevitLinksWorksetMatch() || worksetName == PropertyKeys.LinksWorksetMatch())
                 {
                     newWorksetId = workset.Id.IntegerValue;
                     break;
@@ -989,7 +989,7 @@ namespace App.TextRecords
                 transaction.Start();
                 if (newWorksetId == -1)
                 {
-                    newWorksetId = Workset.Create(document, PropertyKeys.Fw()).Id.IntegerValue;
+                    newWorksetId = Workset.Create(document, PropertyKeys.RevitLinksWorksetName()).Id.IntegerValue;
                 }
 
                 FilteredElementCollector col = new FilteredElementCollector(document)
@@ -1051,7 +1051,7 @@ namespace App.TextRecords
                         }
                         else
                         {
-                            string message = PropertyKeys.FX() + link.Id + PropertyKeys.Fl();
+                            string message = PropertyKeys.CouldNotMoveLink() + link.Id + PropertyKeys.ToItsWorkset();
                             TransmitWorkflow.WriteLog(null, message, 0);
                             TransmitWorkflow.AppendLog(message, null);
                         }
@@ -1091,7 +1091,7 @@ namespace App.TextRecords
                             p.Set(linkWorksetId);
                         else
                         {
-                            string message = PropertyKeys.Fx() + linkType.Id + PropertyKeys.Fl();
+                            string message = PropertyKeys.CouldNotMoveLinkType() + linkType.Id + PropertyKeys.ToItsWorkset();
                             TransmitWorkflow.WriteLog(null, message, 0);
                             TransmitWorkflow.AppendLog(message, null);
                         }
@@ -1126,7 +1126,7 @@ namespace App.TextRecords
                             p.Set(linkWorksetId);
                         else
                         {
-                            string message = PropertyKeys.FY() + linkType.Id + PropertyKeys.Fl();
+                            string message = PropertyKeys.CouldNotMoveCadLinkType() + linkType.Id + PropertyKeys.ToItsWorkset();
                             TransmitWorkflow.WriteLog(null, message, 0);
                             TransmitWorkflow.AppendLog(message, null);
                         }
@@ -1160,12 +1160,12 @@ namespace App.TextRecords
                 if (removedValue > 0)
                 {
                     string message =
-                        PropertyKeys.Fy() + removedValue + PropertyKeys.af() + nameFromStackTrace + PropertyKeys.FZ();
+                        PropertyKeys.CouldNotCheckOut() + removedValue + PropertyKeys.ElementsIn() + nameFromStackTrace + PropertyKeys.Dot();
                     TransmitWorkflow.WriteLog(null, message, 0);
                     TransmitWorkflow.AppendLog(message, null);
-                    string idss = string.Join(PropertyKeys.Fz(), elementIds.Except(elementsToDelete)
+                    string idss = string.Join(PropertyKeys.IdSeparator(), elementIds.Except(elementsToDelete)
                         .Select(a => a.ToString()));
-                    TransmitWorkflow.AppendLog(PropertyKeys.fA() + idss, null);
+                    TransmitWorkflow.AppendLog(PropertyKeys.ElementIdsPrefix() + idss, null);
                 }
             }
 
@@ -1200,13 +1200,13 @@ namespace App.TextRecords
                 }
 
                 string lowerName = e.Name.ToLower().Trim();
-                if (lowerName.Contains(PropertyKeys.fa()) && lowerName.Contains(PropertyKeys.fB()))
+                if (lowerName.Contains(PropertyKeys.LegendName()) && lowerName.Contains(PropertyKeys.LegendKeyName()))
                 {
                     // legends
                     continue;
                 }
 
-                if (viewModel.PurgeWipViews && lowerName.Contains(PropertyKeys.fb()))
+                if (viewModel.PurgeWipViews && lowerName.Contains(PropertyKeys.WipViewName()))
                 {
                     views.Add(e.Id);
                 }
@@ -1214,7 +1214,7 @@ namespace App.TextRecords
                 {
                     if (viewModel.PurgeCopiedViews)
                     {
-                        if (Regex.IsMatch(lowerName.ToLower().Trim(), PropertyKeys.fC()))
+                        if (Regex.IsMatch(lowerName.ToLower().Trim(), PropertyKeys.CopiedViewPattern()))
                         {
                             views.Add(e.Id);
                         }
@@ -1222,7 +1222,7 @@ namespace App.TextRecords
 
                     if (viewModel.Purge3dViews)
                     {
-                        if (e.ViewType == ViewType.ThreeD && Regex.IsMatch(lowerName.ToLower().Trim(), PropertyKeys.fc()))
+                        if (e.ViewType == ViewType.ThreeD && Regex.IsMatch(lowerName.ToLower().Trim(), PropertyKeys.Default3dViewPattern()))
                         {
                             views.Add(e.Id);
                         }
@@ -1230,7 +1230,7 @@ namespace App.TextRecords
 
                     if (viewModel.PurgeDraftingViews)
                     {
-                        if (e.ViewType == ViewType.DraftingView && Regex.IsMatch(lowerName.ToLower().Trim(), PropertyKeys.fD()))
+                        if (e.ViewType == ViewType.DraftingView && Regex.IsMatch(lowerName.ToLower().Trim(), PropertyKeys.DefaultDraftingViewPattern()))
                         {
                             views.Add(e.Id);
                         }
@@ -1238,7 +1238,7 @@ namespace App.TextRecords
 
                     if (viewModel.PurgeSectionViews)
                     {
-                        if (e.ViewType == ViewType.Section && Regex.IsMatch(lowerName.ToLower().Trim(), PropertyKeys.fd()))
+                        if (e.ViewType == ViewType.Section && Regex.IsMatch(lowerName.ToLower().Trim(), PropertyKeys.DefaultSectionViewPattern()))
                         {
                             views.Add(e.Id);
                         }
@@ -1313,13 +1313,13 @@ namespace App.TextRecords
             }
 
             col6.Dispose();
-            using (Transaction transaction = new Transaction(document, PropertyKeys.fE()))
+            using (Transaction transaction = new Transaction(document, PropertyKeys.PurgeMaterialsTransaction()))
             {
                 transaction.Start();
-                DeleteElements(document, materialIdsToPurge, PropertyKeys.fe());
-                DeleteElements(document, assetIdsToPurge, PropertyKeys.fF());
-                DeleteElements(document, structPropertySetElementIdsToPurge, PropertyKeys.ff());
-                DeleteElements(document, heatPropertySetElementIdsToPurge, PropertyKeys.fG());
+                DeleteElements(document, materialIdsToPurge, PropertyKeys.PurgeMaterialsStep());
+                DeleteElements(document, assetIdsToPurge, PropertyKeys.PurgeAppearanceAssetsStep());
+                DeleteElements(document, structPropertySetElementIdsToPurge, PropertyKeys.PurgeStructuralAssetsStep());
+                DeleteElements(document, heatPropertySetElementIdsToPurge, PropertyKeys.PurgeThermalAssetsStep());
                 transaction.Commit();
             }
         }

@@ -20,7 +20,7 @@ namespace App.TextRecords
     internal static class TransmitWorkflow
     {
         public static string LogFile = null;
-        public static string LogHeader = PropertyKeys.DM();
+        public static string LogHeader = PropertyKeys.LogHeader();
         public static int ProcessCounter;
         private static OpenOptions transmittedOpenOptions;
         private static SaveAsOptions centralSaveAsOptions;
@@ -32,7 +32,7 @@ namespace App.TextRecords
         public static bool IsDebugLogging = false;
         public static XYZ OriginPoint = null;
         public static XYZ BasePoint = null;
-        private static string tempDocumentName = PropertyKeys.eG();
+        private static string tempDocumentName = PropertyKeys.TempDocumentName();
         public static Dictionary<string, ElementId> ViewIdByPath = new Dictionary<string, ElementId>();
         public static List<BuiltInCategory> HiddenCategories = new List<BuiltInCategory>()
         {
@@ -59,7 +59,7 @@ namespace App.TextRecords
         public static bool ShouldCloseSaveDialogs = false;
 
         private static string documentsFolder = Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments);
-        private static string documentsLogPath = Path.Combine(documentsFolder, PropertyKeys.eg());
+        private static string documentsLogPath = Path.Combine(documentsFolder, PropertyKeys.DocumentsLogFileName());
 
         #region # Revit configuration #
 
@@ -96,8 +96,8 @@ namespace App.TextRecords
         // Extention to handle writing to log file...
         public static void AppendLog(string message, string prefix = null)
         {
-            if (prefix == null) File.AppendAllText(LogFile, PropertyKeys.Dm() + PluginUtilities.x72ee37a008e328f1() + message);
-            else File.AppendAllText(LogFile, PropertyKeys.Dm() + prefix + message);
+            if (prefix == null) File.AppendAllText(LogFile, PropertyKeys.NewLine() + PluginUtilities.x72ee37a008e328f1() + message);
+            else File.AppendAllText(LogFile, PropertyKeys.NewLine() + prefix + message);
         }
 
         // Closes all open documents without saving...
@@ -111,7 +111,7 @@ namespace App.TextRecords
         {
             List<string> results = new List<string>();
 
-            System.Text.RegularExpressions.MatchCollection matches = System.Text.RegularExpressions.Regex.Matches(text, PropertyKeys.DN());
+            System.Text.RegularExpressions.MatchCollection matches = System.Text.RegularExpressions.Regex.Matches(text, PropertyKeys.GuidPattern());
 
             foreach (System.Text.RegularExpressions.Match match in matches) { results.Add(match.Value); }
 
@@ -121,7 +121,7 @@ namespace App.TextRecords
         // Extension to perform all the checks and modifications to the Revit document...
         public static void ProcessDocumentCleanup(MainViewModel viewModel, Document document, FileItem fileItem, ElementId phaseId)
         {
-            WriteLog(null, PropertyKeys.Dn(), 0);
+            WriteLog(null, PropertyKeys.CleaningUpViewsAndSheets(), 0);
 
             #region > Views <
 
@@ -135,7 +135,7 @@ namespace App.TextRecords
             { viewIdsToDelete.Add(CleanupUtilities.GetViewsToPurge(document, viewModel)); }
             if (viewModel.SetStartingView) CleanupUtilities.SetStartingView(document, viewModel.RvtViewName);
 
-            CleanupUtilities.DeleteElementsInTransaction(document, viewIdsToDelete.SelectMany(ids => ids).ToList(), PropertyKeys.DO());
+            CleanupUtilities.DeleteElementsInTransaction(document, viewIdsToDelete.SelectMany(ids => ids).ToList(), PropertyKeys.PurgeViewsStep());
 
             if (viewModel.ExplodeArrays) CleanupUtilities.UngroupMatchingGroups(document);
             if (viewModel.PinDatumElems) CleanupUtilities.PinGridsAndLevels(document);
@@ -149,7 +149,7 @@ namespace App.TextRecords
             {
                 if (CleanupUtilities.HasBasePointChanged(document))
                 {
-                    string log = PropertyKeys.Do();
+                    string log = PropertyKeys.BasePointDiffers();
                     WriteLog(null, log, 0);
                     AppendLog(log);
                 }
@@ -159,7 +159,7 @@ namespace App.TextRecords
 
             #region > Unplaced rooms and areas, hidden elems, purge <
 
-            WriteLog(null, PropertyKeys.DP(), 0);
+            WriteLog(null, PropertyKeys.CollectingElements(), 0);
             List<List<ElementId>> elementIdsToDelete = new List<List<ElementId>>();
 
             if (viewModel.PurgeUnplacedRooms) elementIdsToDelete.Add(CleanupUtilities.GetRoomsWithoutLocation(document));
@@ -179,7 +179,7 @@ namespace App.TextRecords
 
             #region > Links, CAD, etc (post-view category purge) <
 
-            WriteLog(null, PropertyKeys.Dp(), 0);
+            WriteLog(null, PropertyKeys.CleaningUpLinksAndCad(), 0);
 
             if (viewModel.RvtDeletePointCloud) CleanupUtilities.DeletePointCloudInstances(viewModel, document);
             if (viewModel.RvtDelete2dCad) CleanupUtilities.DeleteViewSpecificImports(viewModel, document);
@@ -198,8 +198,8 @@ namespace App.TextRecords
             CleanupUtilities.ApplyLinkWorkset(document, viewModel.RvtLinkWorkset);
             CleanupUtilities.SetLinkPathType(document, viewModel.RvtLinkType);
 
-            WriteLog(null, PropertyKeys.DQ(), 0);
-            CleanupUtilities.DeleteElementsInTransaction(document, elementIdsToDelete.SelectMany(ids => ids).ToList(), PropertyKeys.Dq());
+            WriteLog(null, PropertyKeys.DeletingCollectedElements(), 0);
+            CleanupUtilities.DeleteElementsInTransaction(document, elementIdsToDelete.SelectMany(ids => ids).ToList(), PropertyKeys.PurgeElementsStep());
 
             #endregion
 
@@ -210,7 +210,7 @@ namespace App.TextRecords
                 CleanupUtilities.CreateIsometricView(document, viewModel.CoordViewName);
             }
 
-            WriteLog(null, PropertyKeys.DR(), 0);
+            WriteLog(null, PropertyKeys.CleanupDone(), 0);
 
             #endregion
 
@@ -272,12 +272,12 @@ namespace App.TextRecords
 
                 if (viewModel.RvtOpenMethod == RvtOpenMethod.Local)
                 {
-                    WriteLog(null, PropertyKeys.Dr() + fileName + PropertyKeys.DS(), 0);
+                    WriteLog(null, PropertyKeys.Opening() + fileName + PropertyKeys.AsLocalCopy(), 0);
                     worksharedOptions.DetachFromCentralOption = DetachFromCentralOption.DoNotDetach;
                 }
                 else
                 {
-                    WriteLog(null, PropertyKeys.Dr() + fileName + PropertyKeys.Ds(), 0);
+                    WriteLog(null, PropertyKeys.Opening() + fileName + PropertyKeys.DetachedFromCentral(), 0);
 
                     if (viewModel.RvtDisableWorksets)
                     {
@@ -301,7 +301,7 @@ namespace App.TextRecords
 
             try
             {
-                WriteLog(null, PropertyKeys.Dr() + fileName, 0);
+                WriteLog(null, PropertyKeys.Opening() + fileName, 0);
                 document = RvBatchTransmit.App.Session.Application.OpenDocumentFile(modelPath, openOptions);
             }
             catch (Exception ex)
@@ -325,7 +325,7 @@ namespace App.TextRecords
             OpenOptions openOptions = new OpenOptions() { Audit = true };
             Document document = null;
 
-            WriteLog(null, PropertyKeys.DT() + fileItem.Name, 0);
+            WriteLog(null, PropertyKeys.OpeningCloudModel() + fileItem.Name, 0);
 
             var windowScope = new ThreadWindowScope(IntPtr.Zero, CloseModalWindows);
 
@@ -350,21 +350,21 @@ namespace App.TextRecords
 
             if (document.IsWorkshared && viewModel.RvtOpenMethod == RvtOpenMethod.Detached)
             {
-                WriteLog(null, PropertyKeys.Dt() + fileItem.Name, 0);
+                WriteLog(null, PropertyKeys.SavingAsTemporaryCentral() + fileItem.Name, 0);
 
                 int attempt = 0;
                 int maxAttempts = 60;
 
                 while (document.IsBackgroundCalculationInProgress() && attempt < maxAttempts)
                 {
-                    WriteLog(null, PropertyKeys.DU(), 0);
+                    WriteLog(null, PropertyKeys.WaitingForBackgroundProcesses(), 0);
                     attempt++;
                     Thread.Sleep(1000);
                 }
 
                 if (document.IsBackgroundCalculationInProgress())
                 {
-                    string log = PropertyKeys.Du() + maxAttempts + PropertyKeys.DV() + fileItem.Name + PropertyKeys.Dv();
+                    string log = PropertyKeys.BackgroundProcessesRunAfter() + maxAttempts + PropertyKeys.SecondsNotSaving() + fileItem.Name + PropertyKeys.Dot();
                     WriteLog(null, log, 0);
                     AppendLog(log);
                     return document;
@@ -379,7 +379,7 @@ namespace App.TextRecords
 
                 string tempFolder = Path.Combine(
                     Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData),
-                    PropertyKeys.DW()
+                    PropertyKeys.TempFolderName()
                 );
 
                 try
@@ -388,7 +388,7 @@ namespace App.TextRecords
                 }
                 catch (Exception ex)
                 {
-                    string log = PropertyKeys.Dw() + tempFolder + PropertyKeys.DX() + fileItem.Name + PropertyKeys.Dv();
+                    string log = PropertyKeys.CouldNotCreateTempFolder() + tempFolder + PropertyKeys.TempFolderFor() + fileItem.Name + PropertyKeys.Dot();
                     WriteLog(null, log, 0);
                     AppendLog(log);
                     AppendLog(ex.ToString());
@@ -396,10 +396,10 @@ namespace App.TextRecords
                     return null;
                 }
 
-                string safeName = string.Join(PropertyKeys.Dx(), (fileItem.Name ?? PropertyKeys.DY()).Split(Path.GetInvalidFileNameChars(), StringSplitOptions.RemoveEmptyEntries));
-                if (string.IsNullOrWhiteSpace(safeName)) safeName = PropertyKeys.DY();
+                string safeName = string.Join(PropertyKeys.TempNameSeparator(), (fileItem.Name ?? PropertyKeys.DefaultModelName()).Split(Path.GetInvalidFileNameChars(), StringSplitOptions.RemoveEmptyEntries));
+                if (string.IsNullOrWhiteSpace(safeName)) safeName = PropertyKeys.DefaultModelName();
 
-                fileItem.TempPath = Path.Combine(tempFolder, $"{safeName}{PropertyKeys.Dx()}{DateTime.Now.ToString(PropertyKeys.Dy())}{PropertyKeys.Dx()}{Guid.NewGuid().ToString(PropertyKeys.DZ())}{PropertyKeys.DD()}");
+                fileItem.TempPath = Path.Combine(tempFolder, $"{safeName}{PropertyKeys.TempNameSeparator()}{DateTime.Now.ToString(PropertyKeys.TimestampFormat())}{PropertyKeys.TempNameSeparator()}{Guid.NewGuid().ToString(PropertyKeys.GuidFormat())}{PropertyKeys.RvtExtension()}");
 
                 try
                 {
@@ -407,26 +407,26 @@ namespace App.TextRecords
                 }
                 catch (Autodesk.Revit.Exceptions.InternalException ex)
                 {
-                    string log = PropertyKeys.Dz() + fileItem.Name + PropertyKeys.dA();
+                    string log = PropertyKeys.RevitCouldNotSave() + fileItem.Name + PropertyKeys.AsTemporaryCentral();
                     WriteLog(null, log, 0);
                     AppendLog(log);
                     AppendLog(ex.ToString());
-                    ex.LogExceptionInBackground(false, PropertyKeys.da());
+                    ex.LogExceptionInBackground(false, PropertyKeys.OpenCloudDocumentStep());
                     return null;
                 }
                 catch (Exception ex)
                 {
-                    string log = PropertyKeys.dB() + fileItem.Name + PropertyKeys.dA();
+                    string log = PropertyKeys.CouldNotSave() + fileItem.Name + PropertyKeys.AsTemporaryCentral();
                     WriteLog(null, log, 0);
                     AppendLog(log);
                     AppendLog(ex.ToString());
-                    ex.LogExceptionInBackground(false, PropertyKeys.da());
+                    ex.LogExceptionInBackground(false, PropertyKeys.OpenCloudDocumentStep());
                     return null;
                 }
             }
             else
             {
-                WriteLog(null, PropertyKeys.db() + fileItem.Name, 0);
+                WriteLog(null, PropertyKeys.OpenedCloudModel() + fileItem.Name, 0);
             }
 
             return document;
@@ -435,7 +435,7 @@ namespace App.TextRecords
         // Extension to setup options and save the new file...
         public static void SaveDocumentCopy(MainViewModel viewModel, BasicFileInfo fileInfo, Document document, string baseName, bool requiresWorksharing)
         {
-            WriteLog(null, PropertyKeys.dC(), 0);
+            WriteLog(null, PropertyKeys.SavingTransmittalCopy(), 0);
 
             bool cloudWorksharingEnabled = false;
 
@@ -443,13 +443,13 @@ namespace App.TextRecords
             {
                 if (viewModel.ForceCloudWorksharing)
                 {
-                    WriteLog(null, PropertyKeys.dc(), 0);
+                    WriteLog(null, PropertyKeys.EnablingCloudWorksharing(), 0);
                     document.EnableCloudWorksharing();
                     cloudWorksharingEnabled = true;
                 }
                 else
                 {
-                    string log = PropertyKeys.dD();
+                    string log = PropertyKeys.ModelNotWorkshared();
                     WriteLog(null, log, 0);
                     AppendLog(log);
                     return;
@@ -468,18 +468,18 @@ namespace App.TextRecords
 
             if (printableViewCount == 0)
             {
-                using (Transaction transaction = new Transaction(document, PropertyKeys.dd()))
+                using (Transaction transaction = new Transaction(document, PropertyKeys.CreateSheetTransaction()))
                 {
                     transaction.Start();
                     ViewSheet sheet = ViewSheet.Create(document, ElementId.InvalidElementId);
-                    sheet.Name = PropertyKeys.dE();
+                    sheet.Name = PropertyKeys.TransmittalSheetName();
                     transaction.Commit();
                 }
             }
 
             viewCollector.Dispose();
 
-            string outputName = string.Join(PropertyKeys.cJ(), baseName.Split('-').Take(viewModel.RvtNameFieldCount));
+            string outputName = string.Join(PropertyKeys.NameFieldSeparator(), baseName.Split('-').Take(viewModel.RvtNameFieldCount));
 
             string prefix = viewModel.RvtPrefix;
 
@@ -502,11 +502,11 @@ namespace App.TextRecords
                 Directory.CreateDirectory(viewModel.RvtFolder);
             }
 
-            string outputPath = Path.Combine(viewModel.RvtFolder, outputName + PropertyKeys.DD());
+            string outputPath = Path.Combine(viewModel.RvtFolder, outputName + PropertyKeys.RvtExtension());
 
             if (!viewModel.OverwriteRvtFile && File.Exists(outputPath))
             {
-                WriteLog(null, PropertyKeys.de(), 0);
+                WriteLog(null, PropertyKeys.CopyExists(), 0);
             }
             else
             {
@@ -521,7 +521,7 @@ namespace App.TextRecords
                     }
                     catch (Exception ex)
                     {
-                        WriteLog(null, PropertyKeys.dF(), 0);
+                        WriteLog(null, PropertyKeys.SavingCopyFailed(), 0);
                         ex.LogException(false, null);
                         return;
                     }
@@ -543,7 +543,7 @@ namespace App.TextRecords
                     }
                     catch (Exception ex)
                     {
-                        WriteLog(null, PropertyKeys.dF(), 0);
+                        WriteLog(null, PropertyKeys.SavingCopyFailed(), 0);
                         ex.LogException(false, null);
                         return;
                     }
@@ -555,7 +555,7 @@ namespace App.TextRecords
 
                     if (fileSizeMb > viewModel.RvtMaxFileSize)
                     {
-                        string log = PropertyKeys.df() + viewModel.RvtMaxFileSize + PropertyKeys.dG();
+                        string log = PropertyKeys.CopyLargerThan() + viewModel.RvtMaxFileSize + PropertyKeys.Megabytes();
                         WriteLog(null, log, 0);
                         AppendLog(log);
                     }
@@ -571,7 +571,7 @@ namespace App.TextRecords
 
             if (levelCollector.GetElementCount() == 0)
             {
-                WriteLog(null, PropertyKeys.dg(), 0);
+                WriteLog(null, PropertyKeys.NoLevelForWorksets(), 0);
             }
             else
             {
@@ -581,7 +581,7 @@ namespace App.TextRecords
                 {
                     using (Transaction transaction = new Transaction(document))
                     {
-                        transactionGroup.Start(PropertyKeys.dH());
+                        transactionGroup.Start(PropertyKeys.OpenWorksetsTransaction());
 
                         FilteredWorksetCollector worksetCollector = new FilteredWorksetCollector(document).OfKind(WorksetKind.UserWorkset);
 
@@ -589,7 +589,7 @@ namespace App.TextRecords
                         {
                             if (!workset.IsOpen)
                             {
-                                transaction.Start(PropertyKeys.dh());
+                                transaction.Start(PropertyKeys.OpenWorksetTransaction());
 
                                 Line line = Line.CreateBound(XYZ.Zero, XYZ.BasisX);
                                 Wall wall = Wall.Create(document, line, levelId, false);
@@ -621,7 +621,7 @@ namespace App.TextRecords
         {
             if (e is TaskDialogShowingEventArgs taskDialogArgs)
             {
-                if (taskDialogArgs.Message.Contains(PropertyKeys.dI()))
+                if (taskDialogArgs.Message.Contains(PropertyKeys.WorksetDialogText()))
                 {
                     taskDialogArgs.OverrideResult(1);
                 }
@@ -689,12 +689,12 @@ namespace App.TextRecords
 
                 if (view != null)
                 {
-                    WriteLog(null, string.Format(PropertyKeys.di(), viewName), 0);
+                    WriteLog(null, string.Format(PropertyKeys.ExportingView(), viewName), 0);
                     views.Add(view);
                 }
                 else
                 {
-                    string log = string.Format(PropertyKeys.dJ(), viewName);
+                    string log = string.Format(PropertyKeys.ViewNotFound(), viewName);
                     WriteLog(null, log, 0);
                 }
             }
@@ -724,7 +724,7 @@ namespace App.TextRecords
         {
             ElementId viewFamilyTypeId = Find3dViewFamilyTypeId(document);
 
-            using (Transaction transaction = new Transaction(document, PropertyKeys.dj()))
+            using (Transaction transaction = new Transaction(document, PropertyKeys.CreateExportViewTransaction()))
             {
                 transaction.Start();
 
@@ -757,12 +757,12 @@ namespace App.TextRecords
                 }
                 else
                 {
-                    string log = PropertyKeys.dK();
+                    string log = PropertyKeys.ExportViewPhaseNotSet();
                     WriteLog(null, log, 0);
                     AppendLog(log);
                 }
 
-                PhaseFilter phaseFilter = PhaseFilter.Create(document, DateTime.Now.ToString(PropertyKeys.dk()));
+                PhaseFilter phaseFilter = PhaseFilter.Create(document, DateTime.Now.ToString(PropertyKeys.PhaseFilterNameFormat()));
                 phaseFilter.SetPhaseStatusPresentation(ElementOnPhaseStatus.Existing, PhaseStatusPresentation.ShowByCategory);
                 phaseFilter.SetPhaseStatusPresentation(ElementOnPhaseStatus.New, PhaseStatusPresentation.ShowByCategory);
                 phaseFilter.SetPhaseStatusPresentation(ElementOnPhaseStatus.Demolished, PhaseStatusPresentation.DontShow);
@@ -776,7 +776,7 @@ namespace App.TextRecords
                 }
                 else
                 {
-                    string log = PropertyKeys.dL();
+                    string log = PropertyKeys.ExportViewPhaseFilterNotSet();
                     WriteLog(null, log, 0);
                     AppendLog(log);
                 }
@@ -786,7 +786,7 @@ namespace App.TextRecords
                 ViewIdByPath[document.PathName] = view.Id;
 
                 transaction.Commit();
-                WriteLog(null, PropertyKeys.dl(), 0);
+                WriteLog(null, PropertyKeys.CreatedExportView(), 0);
                 return view;
             }
         }
@@ -839,7 +839,7 @@ namespace App.TextRecords
         // Extension to export the document to nwc...
         public static void ExportNavisworks(MainViewModel viewModel, Document document, string baseName, ElementId phaseId)
         {
-            WriteLog(null, PropertyKeys.dM(), 0);
+            WriteLog(null, PropertyKeys.ExportingNwc(), 0);
 
             NavisworksExportOptions exportOptions = CreateNavisworksOptions(viewModel);
             List<View> views = SelectViewsForExport(viewModel, document, phaseId, FileExtension.NWC);
@@ -848,7 +848,7 @@ namespace App.TextRecords
             {
                 if (viewModel.NwcAbortIfViewNotFound)
                 {
-                    WriteLog(null, PropertyKeys.dm(), 0);
+                    WriteLog(null, PropertyKeys.NoViewForNwc(), 0);
                     return;
                 }
                 else
@@ -857,7 +857,7 @@ namespace App.TextRecords
 
             RvBatchTransmit.App.Session.UiControlledApplication.DialogBoxShowing += OnDialogBoxShowing;
 
-            using (Transaction transaction = new Transaction(document, PropertyKeys.dN()))
+            using (Transaction transaction = new Transaction(document, PropertyKeys.ResetPrintSettingTransaction()))
             {
                 // Resets the current print setting to the in-session setting; needs to be within a transaction...
 
@@ -879,12 +879,12 @@ namespace App.TextRecords
                 if (exportOptions.ExportScope == NavisworksExportScope.View)
                 {
                     exportOptions.ViewId = view.Id;
-                    WriteLog(null, PropertyKeys.dn() + view.Name + PropertyKeys.dO(), 0);
+                    WriteLog(null, PropertyKeys.ExportingNwcOfView() + view.Name + PropertyKeys.Dot(), 0);
                 }
                 else
                 {
                     exportOptions.ExportScope = NavisworksExportScope.Model;
-                    WriteLog(null, PropertyKeys.@do(), 0);
+                    WriteLog(null, PropertyKeys.ExportingWholeModel(), 0);
                 }
 
                 string filePath = BuildExportFilePath(viewModel, baseName, view.Name, FileExtension.NWC);
@@ -894,7 +894,7 @@ namespace App.TextRecords
 
                 if (!viewModel.OverwriteNwcFile && File.Exists(filePath))
                 {
-                    WriteLog(null, PropertyKeys.dP(), 0);
+                    WriteLog(null, PropertyKeys.NwcFileExists(), 0);
                     continue;
                 }
 
@@ -904,7 +904,7 @@ namespace App.TextRecords
                 }
                 catch (Exception ex)
                 {
-                    WriteLog(null, PropertyKeys.dp(), 0);
+                    WriteLog(null, PropertyKeys.NwcExportFailed(), 0);
                     ex.LogException(false, null);
                     break;
                 }
@@ -941,18 +941,18 @@ namespace App.TextRecords
         // Extension to export the document to ifc...
         public static void ExportIfc(MainViewModel viewModel, Document document, string baseName, ElementId phaseId)
         {
-            WriteLog(null, PropertyKeys.dQ(), 0);
+            WriteLog(null, PropertyKeys.ExportingIfc(), 0);
             List<View> views = SelectViewsForExport(viewModel, document, phaseId, FileExtension.IFC);
 
             if (!views.Any())
             {
                 if (viewModel.IfcAbortIfViewNotFound)
                 {
-                    WriteLog(null, PropertyKeys.dq(), 0);
+                    WriteLog(null, PropertyKeys.NoViewForIfc(), 0);
                     return;
                 }
                 else
-                    WriteLog(null, PropertyKeys.@do(), 0);
+                    WriteLog(null, PropertyKeys.ExportingWholeModel(), 0);
             }
 
             IfcSetupOperations.x684cdc3f4c373605(document);
@@ -974,7 +974,7 @@ namespace App.TextRecords
                     if (phase.Name.ToLower() == viewModel.IfcPhaseName.ToLower())
                     {
                         phaseIdText = phase.Id.ToString();
-                        WriteLog(null, PropertyKeys.dR(), 0);
+                        WriteLog(null, PropertyKeys.IfcPhaseFound(), 0);
                         break;
                     }
                 }
@@ -984,7 +984,7 @@ namespace App.TextRecords
 
             IFCExportOptions exportOptions = CreateIfcOptions(viewModel, phaseIdText, phaseName);
 
-            using (Transaction transaction = new Transaction(document, PropertyKeys.dr()))
+            using (Transaction transaction = new Transaction(document, PropertyKeys.ExportIfcTransaction()))
             {
                 transaction.Start();
 
@@ -997,13 +997,13 @@ namespace App.TextRecords
 
                     if (!viewModel.OverwriteIfcFile && File.Exists(filePath))
                     {
-                        WriteLog(null, PropertyKeys.dS(), 0);
+                        WriteLog(null, PropertyKeys.IfcFileExists(), 0);
                         continue;
                     }
 
                     exportOptions.FilterViewId = view.Id;
 
-                    WriteLog(null, PropertyKeys.ds() + view.Name + PropertyKeys.dO(), 0);
+                    WriteLog(null, PropertyKeys.ExportingIfcOfView() + view.Name + PropertyKeys.Dot(), 0);
 
                     try
                     {
@@ -1011,7 +1011,7 @@ namespace App.TextRecords
                     }
                     catch (Exception ex)
                     {
-                        WriteLog(null, PropertyKeys.dT(), 0);
+                        WriteLog(null, PropertyKeys.IfcExportFailed(), 0);
                         ex.LogException(false, null);
                         return;
                     }
@@ -1099,7 +1099,7 @@ namespace App.TextRecords
 
             Directory.CreateDirectory(folder);
 
-            return Path.Combine(folder, $"{baseName}{PropertyKeys.Dv()}{extension}");
+            return Path.Combine(folder, $"{baseName}{PropertyKeys.Dot()}{extension}");
         }
 
         // Extension to create IFC export options from settings...
@@ -1112,53 +1112,53 @@ namespace App.TextRecords
 
             exportOptions.WallAndColumnSplitting = viewModel.IfcSplitByLevel;
 
-            exportOptions.AddOption(PropertyKeys.dt(), viewModel.IfcCoordBaseTypes[viewModel.IfcCoordBaseSelectedIndex].Id.ToString());
-            exportOptions.AddOption(PropertyKeys.dU(), viewModel.IfcIncludeSteelElems.ToString());
+            exportOptions.AddOption(PropertyKeys.IfcOption_SitePlacement(), viewModel.IfcCoordBaseTypes[viewModel.IfcCoordBaseSelectedIndex].Id.ToString());
+            exportOptions.AddOption(PropertyKeys.IfcOption_IncludeSteelElements(), viewModel.IfcIncludeSteelElems.ToString());
 
             if (phaseIdText != null)
             {
-                WriteLog(null, PropertyKeys.du() + phaseName, 0);
-                exportOptions.AddOption(PropertyKeys.dV(), phaseIdText);
+                WriteLog(null, PropertyKeys.IfcPhasePrefix() + phaseName, 0);
+                exportOptions.AddOption(PropertyKeys.IfcOption_ActivePhase(), phaseIdText);
             }
             else
             {
-                WriteLog(null, PropertyKeys.dv(), 0);
+                WriteLog(null, PropertyKeys.IfcPhaseOfModel(), 0);
             }
 
-            exportOptions.AddOption(PropertyKeys.dW(), viewModel.IfcExport2DPlanElems.ToString());
-            exportOptions.AddOption(PropertyKeys.dw(), viewModel.IfcLinksToSeparateFiles.ToString());
-            exportOptions.AddOption(PropertyKeys.dX(), viewModel.IfcExportOnlyVisibleElems.ToString());
-            exportOptions.AddOption(PropertyKeys.dx(), viewModel.IfcExportRoomsIn3DViews.ToString());
-            exportOptions.AddOption(PropertyKeys.dY(), viewModel.IfcExportRevitPropSets.ToString());
-            exportOptions.AddOption(PropertyKeys.dy(), viewModel.IfcExportCommonPropSets.ToString());
+            exportOptions.AddOption(PropertyKeys.IfcOption_Export2DElements(), viewModel.IfcExport2DPlanElems.ToString());
+            exportOptions.AddOption(PropertyKeys.IfcOption_ExportLinkedFiles(), viewModel.IfcLinksToSeparateFiles.ToString());
+            exportOptions.AddOption(PropertyKeys.IfcOption_VisibleElementsOfCurrentView(), viewModel.IfcExportOnlyVisibleElems.ToString());
+            exportOptions.AddOption(PropertyKeys.IfcOption_ExportRoomsInView(), viewModel.IfcExportRoomsIn3DViews.ToString());
+            exportOptions.AddOption(PropertyKeys.IfcOption_ExportInternalRevit(), viewModel.IfcExportRevitPropSets.ToString());
+            exportOptions.AddOption(PropertyKeys.IfcOption_ExportIFCCommonPropertySets(), viewModel.IfcExportCommonPropSets.ToString());
             exportOptions.ExportBaseQuantities = viewModel.IfcExportBaseQuantities;
-            exportOptions.AddOption(PropertyKeys.dZ(), viewModel.IfcExportSchedulesAsPropSets.ToString());
-            exportOptions.AddOption(PropertyKeys.dz(), viewModel.IfcFilterSchedulesByName.ToString());
+            exportOptions.AddOption(PropertyKeys.IfcOption_ExportSchedulesAsPsets(), viewModel.IfcExportSchedulesAsPropSets.ToString());
+            exportOptions.AddOption(PropertyKeys.IfcOption_ExportSpecificSchedules(), viewModel.IfcFilterSchedulesByName.ToString());
 
             if (viewModel.IfcPropSetsFilePath != null)
             {
-                exportOptions.AddOption(PropertyKeys.EA(), viewModel.IfcExportUserPropSets.ToString());
-                exportOptions.AddOption(PropertyKeys.Ea(), viewModel.IfcPropSetsFilePath);
+                exportOptions.AddOption(PropertyKeys.IfcOption_ExportUserDefinedPsets(), viewModel.IfcExportUserPropSets.ToString());
+                exportOptions.AddOption(PropertyKeys.IfcOption_ExportUserDefinedPsetsFileName(), viewModel.IfcPropSetsFilePath);
             }
 
             if (viewModel.IfcMappingTableFilePath != null)
             {
-                exportOptions.AddOption(PropertyKeys.EB(), viewModel.IfcExportParamMappingTable.ToString());
-                exportOptions.AddOption(PropertyKeys.Eb(), viewModel.IfcMappingTableFilePath);
+                exportOptions.AddOption(PropertyKeys.IfcOption_ExportUserDefinedParameterMapping(), viewModel.IfcExportParamMappingTable.ToString());
+                exportOptions.AddOption(PropertyKeys.IfcOption_ExportUserDefinedParameterMappingFileName(), viewModel.IfcMappingTableFilePath);
             }
 
-            exportOptions.AddOption(PropertyKeys.EC(), viewModel.IfcDetailLevel[viewModel.IfcDetailLevelSelectedIndex].Value.ToString());
-            exportOptions.AddOption(PropertyKeys.Ec(), viewModel.IfcExportParts.ToString());
-            exportOptions.AddOption(PropertyKeys.ED(), viewModel.IfcAllowSolidModel.ToString());
-            exportOptions.AddOption(PropertyKeys.Ed(), viewModel.IfcUseActiveViewForGeometry.ToString());
-            exportOptions.AddOption(PropertyKeys.EE(), viewModel.IfcReferenceFamAndTypeNames.ToString());
-            exportOptions.AddOption(PropertyKeys.Ee(), viewModel.IfcUse2dRoomBoundaries.ToString());
-            exportOptions.AddOption(PropertyKeys.EF(), viewModel.IfcIncludeIfcSite.ToString());
-            exportOptions.AddOption(PropertyKeys.Ef(), viewModel.IfcExportBoundingBox.ToString());
-            exportOptions.AddOption(PropertyKeys.EG(), viewModel.IfcKeepTriangulation.ToString());
-            exportOptions.AddOption(PropertyKeys.Eg(), viewModel.IfcUseTypeNameForIfcType.ToString());
-            exportOptions.AddOption(PropertyKeys.EH(), viewModel.IfcUseRevitNameAsIfcEntityName.ToString());
-            exportOptions.AddOption(PropertyKeys.Eh(), viewModel.IfcStoreGuid.ToString());
+            exportOptions.AddOption(PropertyKeys.IfcOption_TessellationLevelOfDetail(), viewModel.IfcDetailLevel[viewModel.IfcDetailLevelSelectedIndex].Value.ToString());
+            exportOptions.AddOption(PropertyKeys.IfcOption_ExportPartsAsBuildingElements(), viewModel.IfcExportParts.ToString());
+            exportOptions.AddOption(PropertyKeys.IfcOption_ExportSolidModelRep(), viewModel.IfcAllowSolidModel.ToString());
+            exportOptions.AddOption(PropertyKeys.IfcOption_UseActiveViewGeometry(), viewModel.IfcUseActiveViewForGeometry.ToString());
+            exportOptions.AddOption(PropertyKeys.IfcOption_UseFamilyAndTypeNameForReference(), viewModel.IfcReferenceFamAndTypeNames.ToString());
+            exportOptions.AddOption(PropertyKeys.IfcOption_Use2DRoomBoundaryForVolume(), viewModel.IfcUse2dRoomBoundaries.ToString());
+            exportOptions.AddOption(PropertyKeys.IfcOption_IncludeSiteElevation(), viewModel.IfcIncludeIfcSite.ToString());
+            exportOptions.AddOption(PropertyKeys.IfcOption_ExportBoundingBox(), viewModel.IfcExportBoundingBox.ToString());
+            exportOptions.AddOption(PropertyKeys.IfcOption_UseOnlyTriangulation(), viewModel.IfcKeepTriangulation.ToString());
+            exportOptions.AddOption(PropertyKeys.IfcOption_UseTypeNameOnlyForIfcType(), viewModel.IfcUseTypeNameForIfcType.ToString());
+            exportOptions.AddOption(PropertyKeys.IfcOption_UseVisibleRevitNameAsEntityName(), viewModel.IfcUseRevitNameAsIfcEntityName.ToString());
+            exportOptions.AddOption(PropertyKeys.IfcOption_StoreIFCGUID(), viewModel.IfcStoreGuid.ToString());
 
             return exportOptions;
         }
@@ -1166,13 +1166,13 @@ namespace App.TextRecords
         // Extension to export the document to dwg...
         public static void ExportDwg(MainViewModel viewModel, Document document, string baseName, ElementId phaseId)
         {
-            WriteLog(null, PropertyKeys.EI(), 0);
+            WriteLog(null, PropertyKeys.ExportingDwg(), 0);
 
             List<View> views = SelectViewsForExport(viewModel, document, phaseId, FileExtension.DWG);
 
             if (!views.Any() && viewModel.DwgAbortIfViewNotFound)
             {
-                WriteLog(null, PropertyKeys.Ei(), 0);
+                WriteLog(null, PropertyKeys.NoViewForDwg(), 0);
             }
             else
             {
@@ -1184,7 +1184,7 @@ namespace App.TextRecords
                 {
                     if (!view.CanBePrinted)
                     {
-                        WriteLog(null, PropertyKeys.EJ() + view.Name + PropertyKeys.Ej(), 0);
+                        WriteLog(null, PropertyKeys.ViewPrefix() + view.Name + PropertyKeys.CannotBePrinted(), 0);
                         continue;
                     }
 
@@ -1195,13 +1195,13 @@ namespace App.TextRecords
 
                     if (!viewModel.OverwriteDwgFile && File.Exists(filePath))
                     {
-                        WriteLog(null, PropertyKeys.EK(), 0);
+                        WriteLog(null, PropertyKeys.DwgFileExists(), 0);
                         continue;
                     }
 
                     List<ElementId> viewIds = new List<ElementId>() { view.Id };
 
-                    WriteLog(null, PropertyKeys.Ek() + view.Name + PropertyKeys.dO(), 0);
+                    WriteLog(null, PropertyKeys.ExportingDwgOfView() + view.Name + PropertyKeys.Dot(), 0);
 
                     try
                     {
@@ -1209,7 +1209,7 @@ namespace App.TextRecords
                     }
                     catch (Exception ex)
                     {
-                        WriteLog(null, PropertyKeys.EL(), 0);
+                        WriteLog(null, PropertyKeys.DwgExportFailed(), 0);
                         ex.LogException(false, null);
                         break;
                     }
@@ -1292,11 +1292,11 @@ namespace App.TextRecords
         // Extension to create a list of IFC purposes...
         public static ObservableCollection<IfcPurposeItem> GetIfcPurposeItems()
         {
-            IfcPurposeItem first = new IfcPurposeItem() { Name = PropertyKeys.El(), Purpose = PropertyKeys.EM() };
-            IfcPurposeItem second = new IfcPurposeItem() { Name = PropertyKeys.Em(), Purpose = PropertyKeys.EN() };
-            IfcPurposeItem third = new IfcPurposeItem() { Name = PropertyKeys.En(), Purpose = PropertyKeys.EO() };
-            IfcPurposeItem fourth = new IfcPurposeItem() { Name = PropertyKeys.Eo(), Purpose = PropertyKeys.EP() };
-            IfcPurposeItem fifth = new IfcPurposeItem() { Name = PropertyKeys.Ep(), Purpose = PropertyKeys.EQ() };
+            IfcPurposeItem first = new IfcPurposeItem() { Name = PropertyKeys.Ifc_OfficeName(), Purpose = PropertyKeys.Ifc_OfficePurpose() };
+            IfcPurposeItem second = new IfcPurposeItem() { Name = PropertyKeys.Ifc_SiteName(), Purpose = PropertyKeys.Ifc_SitePurpose() };
+            IfcPurposeItem third = new IfcPurposeItem() { Name = PropertyKeys.Ifc_HomeName(), Purpose = PropertyKeys.Ifc_HomePurpose() };
+            IfcPurposeItem fourth = new IfcPurposeItem() { Name = PropertyKeys.Ifc_DistributionPointName(), Purpose = PropertyKeys.Ifc_DistributionPointPurpose() };
+            IfcPurposeItem fifth = new IfcPurposeItem() { Name = PropertyKeys.Ifc_UserDefinedName(), Purpose = PropertyKeys.Ifc_UserDefinedPurpose() };
 
             return new ObservableCollection<IfcPurposeItem>() { first, second, third, fourth, fifth };
         }
@@ -1312,7 +1312,7 @@ namespace App.TextRecords
 
                 string name = viewType.ToString();
 
-                if (name == PropertyKeys.Eq()) name = PropertyKeys.ER();
+                if (name == PropertyKeys.ThreeDViewTypeName()) name = PropertyKeys.ThreeDViewTypeLabel();
                 else
                 {
                     name = PluginUtilities.x65448c6d3d225631(name, false);
@@ -1341,23 +1341,23 @@ namespace App.TextRecords
             NativeMethods.GetWindowText(parentHwnd, parentTitleBuilder, parentTitleBuilder.Capacity);
             string parentTitle = parentTitleBuilder.ToString().ToLower();
 
-            if (title == PropertyKeys.Er() || parentTitle == PropertyKeys.Er())
+            if (title == PropertyKeys.TransmittedFileDialogTitle() || parentTitle == PropertyKeys.TransmittedFileDialogTitle())
             {
-                WriteLog(null, PropertyKeys.ES(), 0);
+                WriteLog(null, PropertyKeys.ClosedTransmittedFileDialog(), 0);
                 NativeMethods.SendMessage(hwnd, 0x10, 0, 0);
             }
 
-            if (title == PropertyKeys.Es())
+            if (title == PropertyKeys.UnresolvedReferencesDialogTitle())
             {
                 NativeMethods.EnumChildWindows(hwnd, new NativeMethods.ChildEnumProc(CloseChildDialogs), 0);
             }
 
-            if (title == PropertyKeys.ET() || title == PropertyKeys.Et() || title == PropertyKeys.EU())
+            if (title == PropertyKeys.WarningDialogTitle() || title == PropertyKeys.IgnorableWarningDialogTitle() || title == PropertyKeys.ErrorDialogTitle())
             {
                 NativeMethods.EnumChildWindows(hwnd, new NativeMethods.ChildEnumProc(CloseChildDialogs), 0);
             }
 
-            if (ShouldCloseSaveDialogs && title == PropertyKeys.Eu())
+            if (ShouldCloseSaveDialogs && title == PropertyKeys.SaveFileDialogTitle())
             {
                 NativeMethods.EnumChildWindows(hwnd, new NativeMethods.ChildEnumProc(CloseChildDialogs), 0);
             }
@@ -1370,7 +1370,7 @@ namespace App.TextRecords
             NativeMethods.GetWindowText(hwnd, textBuilder, textBuilder.Capacity);
             string text = textBuilder.ToString().ToLower();
 
-            if (text == PropertyKeys.EV() || text == PropertyKeys.Ev() || text == PropertyKeys.EW() || text == PropertyKeys.Ew() || text == PropertyKeys.EX())
+            if (text == PropertyKeys.OkButton() || text == PropertyKeys.CloseButton() || text == PropertyKeys.IgnoreAndContinueButton() || text == PropertyKeys.NoButton() || text == PropertyKeys.DeleteElementsButton())
             {
                 NativeMethods.SendMessage(hwnd, (uint)513, 0, 0);
                 NativeMethods.SendMessage(hwnd, (uint)514, 0, 0);
@@ -1401,7 +1401,7 @@ namespace App.TextRecords
             }
             catch (Exception)
             {
-                AppendLog(PropertyKeys.Ex());
+                AppendLog(PropertyKeys.CouldNotOpenToSynchronize());
                 windowScope.xcae7d57bc067a514();
                 return;
             }
@@ -1436,14 +1436,14 @@ namespace App.TextRecords
 
             if (folder == null) return false;
 
-            string timestamp = DateTime.Now.ToString(PropertyKeys.EY());
+            string timestamp = DateTime.Now.ToString(PropertyKeys.TimestampFormat());
 
-            LogFile = Path.Combine(folder, $"{PropertyKeys.Ey()}{timestamp}{PropertyKeys.EZ()}");
+            LogFile = Path.Combine(folder, $"{PropertyKeys.LogFilePrefix()}{timestamp}{PropertyKeys.LogFileExtension()}");
 
             try
             {
                 if (!Directory.Exists(folder)) Directory.CreateDirectory(folder);
-                File.WriteAllText(LogFile, PluginUtilities.x72ee37a008e328f1() + PropertyKeys.Ez());
+                File.WriteAllText(LogFile, PluginUtilities.x72ee37a008e328f1() + PropertyKeys.LogHeader());
                 return true;
             }
             catch (Exception)
@@ -1459,7 +1459,7 @@ namespace App.TextRecords
 
             if (document.IsWorkshared && viewModel.RvtOpenMethod == RvtOpenMethod.Local)
             {
-                WriteLog(null, PropertyKeys.eA(), 0);
+                WriteLog(null, PropertyKeys.SynchronizingWithCentral(), 0);
 
                 SynchronizeWithCentralOptions options = new SynchronizeWithCentralOptions();
                 options.Compact = true;
@@ -1478,13 +1478,13 @@ namespace App.TextRecords
 
                     if (fileInfo.IsReadOnly)
                     {
-                        string log = PropertyKeys.ea();
+                        string log = PropertyKeys.ModelReadOnly();
                         WriteLog(null, log, 0);
                         AppendLog(log);
                     }
                     else
                     {
-                        WriteLog(null, PropertyKeys.eB(), 0);
+                        WriteLog(null, PropertyKeys.SavingModel(), 0);
                         document.Save();
                     }
                 }
@@ -1555,7 +1555,7 @@ namespace App.TextRecords
             }
             catch (Exception ex)
             {
-                ex.LogException(true, PropertyKeys.eb());
+                ex.LogException(true, PropertyKeys.CloseDocumentSafelyStep());
                 return false;
             }
         }
@@ -1563,16 +1563,16 @@ namespace App.TextRecords
         // Extension to setup temp path name...
         private static string GetTempDocumentPath()
         {
-            return Path.Combine(Path.GetTempPath(), $"{RvBatchTransmit.App.Session.MajorRv}{PropertyKeys.Dx()}{tempDocumentName}");
+            return Path.Combine(Path.GetTempPath(), $"{RvBatchTransmit.App.Session.MajorRv}{PropertyKeys.TempNameSeparator()}{tempDocumentName}");
         }
 
         // Extension to test each required task for a valid output folder...
         public static bool ValidateRequiredFolders(this MainViewModel viewModel)
         {
-            if ((viewModel.RvtRequired && viewModel.RvtFolder.ValidateFolder(PropertyKeys.eC())) ||
-                (viewModel.NwcRequired && viewModel.NwcFolder.ValidateFolder(PropertyKeys.ec())) ||
-                (viewModel.IfcRequired && viewModel.IfcFolder.ValidateFolder(PropertyKeys.eD())) ||
-                (viewModel.DwgRequired && viewModel.DwgFolder.ValidateFolder(PropertyKeys.ed())))
+            if ((viewModel.RvtRequired && viewModel.RvtFolder.ValidateFolder(PropertyKeys.RvtTaskName())) ||
+                (viewModel.NwcRequired && viewModel.NwcFolder.ValidateFolder(PropertyKeys.NwcTaskName())) ||
+                (viewModel.IfcRequired && viewModel.IfcFolder.ValidateFolder(PropertyKeys.IfcTaskName())) ||
+                (viewModel.DwgRequired && viewModel.DwgFolder.ValidateFolder(PropertyKeys.DwgTaskName())))
             {
                 return true;
             }
@@ -1584,14 +1584,14 @@ namespace App.TextRecords
         {
             if (string.IsNullOrWhiteSpace(folder))
             {
-                string message = PropertyKeys.eE() + taskName + PropertyKeys.ee();
-                MessageBox.Show(message, PropertyKeys.I(), MessageBoxButton.OK, MessageBoxImage.Warning);
+                string message = PropertyKeys.ChooseOutputFolderFor() + taskName + PropertyKeys.Dot();
+                MessageBox.Show(message, PropertyKeys.MessageTitle(), MessageBoxButton.OK, MessageBoxImage.Warning);
                 return true;
             }
             else if (!folder.IsFolderWritable())
             {
-                string message = PropertyKeys.eF() + taskName + PropertyKeys.ef();
-                MessageBox.Show(message, PropertyKeys.I(), MessageBoxButton.OK, MessageBoxImage.Warning);
+                string message = PropertyKeys.OutputFolderFor() + taskName + PropertyKeys.CannotBeWrittenTo();
+                MessageBox.Show(message, PropertyKeys.MessageTitle(), MessageBoxButton.OK, MessageBoxImage.Warning);
                 return true;
             }
             else return false;
