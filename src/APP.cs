@@ -53,14 +53,14 @@ internal class App : IExternalApplication
             Session.UiControlledApplication = a;
             Session.ControlledApplication = a.ControlledApplication;
 
-            Session.MainHandle = Session.START_DIALOG.IGetHandle();
+            Session.MainHandle = Session.MainWindowHook.GetHandle();
             Session.MainWindow = (HwndSource.FromHwnd(Session.MainHandle)
                           !.RootVisual as Window)!;
-            Session.START_DIALOG.SetWindowSubclass();
+            Session.MainWindowHook.SetWindowSubclass();
 
             CommandHandler = new CommandEventHandler();
 
-            var panel = Session.START_DIALOG.CreateRibbonPanel(a);
+            var panel = Session.MainWindowHook.CreateRibbonPanel(a);
 
             var pushButtonData = new PushButtonData(
                 PropertyKeys.ButtonName(),
@@ -103,7 +103,7 @@ internal class App : IExternalApplication
     {
         try
         {
-            Session.START_DIALOG.RemoveWindowSubclass();
+            Session.MainWindowHook.RemoveWindowSubclass();
 
             return Result.Succeeded;
         }

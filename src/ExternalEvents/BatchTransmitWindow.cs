@@ -31,7 +31,7 @@ namespace ExternalEvents
             Build();
 
             // The runs hold this thread: show each change at Background priority, after the queued input and rendering.
-            LogWriter log = BatchUtilities.GetCurrentIdlingService();
+            LogWriter log = BatchUtilities.GetLogWriter();
             Action listener = () => Dispatcher.Invoke(ShowProgress, DispatcherPriority.Background);
             log.Changed += listener;
             Closed += (s, e) => log.Changed -= listener;
@@ -67,7 +67,7 @@ namespace ExternalEvents
 
             var buttons = Row(Button("Export settings...", ExportSettings), Button("Import settings...", ImportSettings),
                 Button("Batch", (s, e) => Run(PropertyKeys.BatchCommand())), Button("Transmit", (s, e) => Run(PropertyKeys.TransmitCommand())),
-                Button("Cancel", (s, e) => BatchUtilities.GetCurrentIdlingService().Cancel()));
+                Button("Cancel", (s, e) => BatchUtilities.GetLogWriter().Cancel()));
 
             var root = new DockPanel();
             DockPanel.SetDock(buttons, Dock.Bottom);
@@ -196,7 +196,7 @@ namespace ExternalEvents
 
         private void ShowProgress()
         {
-            LogWriter log = BatchUtilities.GetCurrentIdlingService();
+            LogWriter log = BatchUtilities.GetLogWriter();
             bool processing = RvBatchTransmit.App.Session.ProgressStatus == TransmitState.Processing && log.IsRunning;
             _progress.Visibility = processing ? Visibility.Visible : Visibility.Hidden;
             _status.Text = $"{log.Title} {log.FinishedCount}/{log.FileCount} {log.LogFile}";

@@ -37,7 +37,7 @@ namespace RvBatchTransmit.Tests
             Assert.Contains("Processing A-South-02", log);
             Assert.Contains("All files have been processed.", log);
             Assert.Contains("Batch Transmit: All files have been processed.", host.Dialogs.ToString());
-            Assert.Contains("Created a temporary export view.", BatchUtilities.GetCurrentIdlingService().Lines);
+            Assert.Contains("Created a temporary export view.", BatchUtilities.GetLogWriter().Lines);
             Assert.Equal(TransmitState.Normal, RvBatchTransmit.App.Session.ProgressStatus);
             Assert.Equal(Autodesk.Revit.UI.Result.Succeeded, new App().OnShutdown(RvBatchTransmit.App.Session.UiControlledApplication));
         }
@@ -130,7 +130,7 @@ namespace RvBatchTransmit.Tests
 
             Assert.DoesNotContain("Unplaced Room", copy);
             Assert.Contains("Borrowed Room", copy);
-            Assert.Contains("Could not check out 1 elements in PurgeElements.", BatchUtilities.GetCurrentIdlingService().Lines);
+            Assert.Contains("Could not check out 1 elements in PurgeElements.", BatchUtilities.GetLogWriter().Lines);
         }
 
         [Fact]
@@ -212,7 +212,7 @@ namespace RvBatchTransmit.Tests
             host.AddFile(host.Model("A.rvt", Building));
             host.AddFile(host.Model("B.rvt", Building + "<ViewPlan Id=\"7\" Name=\"Level 2\" />"));
             host.AddFile(host.Model("C.rvt", Building + "<ViewPlan Id=\"7\" Name=\"Level 2\" /><ViewPlan Id=\"8\" Name=\"Level 3\" />"));
-            LogWriter log = BatchUtilities.GetCurrentIdlingService();
+            LogWriter log = BatchUtilities.GetLogWriter();
             System.Action window = () => { if (log.IsRunning && log.FinishedCount == 1) log.Cancel(); };
             log.Changed += window;
             try { RvBatchTransmit.App.CommandHandler.Post(PropertyKeys.BatchCommand()); }
@@ -239,7 +239,7 @@ namespace RvBatchTransmit.Tests
 
             RvBatchTransmit.App.CommandHandler.Post(PropertyKeys.BatchCommand());
 
-            var lines = BatchUtilities.GetCurrentIdlingService().Lines;
+            var lines = BatchUtilities.GetLogWriter().Lines;
             Assert.Contains($"The input file {Path.Combine(host.Root, "Missing.rvt")} does not exist.", lines);
             Assert.Equal(2, lines.Count(l => l == "This file cannot be exported."));
             Assert.Single(lines, "The file information could not be read: the file is tried again at the end.");

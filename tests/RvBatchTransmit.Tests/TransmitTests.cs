@@ -52,7 +52,7 @@ namespace RvBatchTransmit.Tests
 
             RvBatchTransmit.App.CommandHandler.Post(PropertyKeys.TransmitCommand());
 
-            Assert.Contains("This file could not opened", BatchUtilities.GetCurrentIdlingService().Lines);
+            Assert.Contains("This file could not opened", BatchUtilities.GetLogWriter().Lines);
             Assert.True(File.Exists(Path.Combine(data.MainModel.RvtFolder, "Tower.rvt")));
             Assert.False(File.Exists(Path.Combine(data.MainModel.RvtFolder, "Broken.rvt")));
         }

@@ -22,7 +22,7 @@ namespace App.CodeTables
             _windowProc = OnWindowMessage;
         }
 
-        public IntPtr IGetHandle() => _session.UiControlledApplication.MainWindowHandle;
+        public IntPtr GetHandle() => _session.UiControlledApplication.MainWindowHandle;
 
         public void SetWindowSubclass()
         {

@@ -35,7 +35,7 @@ namespace App.CodeTables
             return NativeMethods.CallNextHookEx(_hook, code, wParam, lParam);
         }
 
-        public void xcae7d57bc067a514()
+        public void Unhook()
         {
             if (_hook == 0) return;
             NativeMethods.UnhookWindowsHookEx(_hook);

@@ -37,7 +37,7 @@ namespace App.TextRecords
 
             //　Monitor
 
-            var monitor = BatchUtilities.GetCurrentIdlingService();
+            var monitor = BatchUtilities.GetLogWriter();
             monitor.RegisterProcessingWindow(RvBatchTransmit.App.Session, @"Processing...", itemsCount, null, folderPath, TransmitWorkflow.LogFile);
             RvBatchTransmit.App.Session.ProgressStatus = TransmitState.Processing;
 
@@ -70,7 +70,7 @@ namespace App.TextRecords
                 TransmitWorkflow.IsDebugLogging = mainVM.DismissErrors;
             }
 
-            var monitor = BatchUtilities.GetCurrentIdlingService();
+            var monitor = BatchUtilities.GetLogWriter();
             var siteFileItem = RvBatchTransmit.App.Data.FileModel.SelectedSiteFile;
             string monitorStatus;
 

@@ -24,7 +24,7 @@ namespace App.TextRecords
         private static List<int> usedAppearanceAssetIds = new List<int>();
         private static List<int> usedStructuralAssetIds = new List<int>();
         private static List<int> usedThermalAssetIds = new List<int>();
-        public static double DistanceTolerance = PluginUtilities.x40c769b614b46c1c(1d);
+        public static double DistanceTolerance = PluginUtilities.MillimetresToFeet(1d);
         public static List<List<string>> ReportRows = new List<List<string>>();
         private static List<string> viewNamesToKeep = new List<string>();
         private static List<int> viewIdsToKeep = new List<int>();
@@ -171,7 +171,7 @@ namespace App.TextRecords
                     var p = element.get_Parameter(BuiltInParameter.ELEM_PARTITION_PARAM);
 
                     // -1002053 elem partition param 
-                    if (PluginUtilities.x0e730fdab2671cbd(p))
+                    if (PluginUtilities.IsSettable(p))
                         p.Set(gridsAndLevelWorksetId);
                 }
 
@@ -226,7 +226,7 @@ namespace App.TextRecords
                 var col3 = new FilteredElementCollector(document).OfClass(typeof(ScheduleSheetInstance));
                 foreach (ScheduleSheetInstance s in col3)
                 {
-                    int scheduleId = ElementIdConverter.x6d58bcd61c285530(s.ScheduleId);
+                    int scheduleId = ElementIdConverter.GetIntegerValue(s.ScheduleId);
                     // если заданы чек бокс condition
                     if (keepScheduleSheetInstanceViews)
                     {
@@ -262,7 +262,7 @@ namespace App.TextRecords
                             View view = document.GetElement(scheduleInstanceId) as View;
                             if (view.ViewType == ViewType.Schedule)
                             {
-                                viewIdsToKeep.Add(ElementIdConverter.x6d58bcd61c285530(scheduleInstanceId));
+                                viewIdsToKeep.Add(ElementIdConverter.GetIntegerValue(scheduleInstanceId));
                             }
                         }
                     }
@@ -295,7 +295,7 @@ namespace App.TextRecords
                 viewsToPurge.Add(v.Id);
             }
 
-            var viewsToPurgeWithoutNulls = viewsToPurge.Where(id => !viewIdsToKeep.Contains(ElementIdConverter.x6d58bcd61c285530(id))).ToList();
+            var viewsToPurgeWithoutNulls = viewsToPurge.Where(id => !viewIdsToKeep.Contains(ElementIdConverter.GetIntegerValue(id))).ToList();
             using (Transaction transaction = new Transaction(document, PropertyKeys.PurgeViewsTransaction()))
             {
                 transaction.Start();
@@ -311,7 +311,7 @@ namespace App.TextRecords
             if (keepSheetsWithViews)
             {
                 var col2 = new FilteredElementCollector(document).OfClass(typeof(ScheduleSheetInstance));
-                scheduleIds = col2.Select(a => ElementIdConverter.x6d58bcd61c285530(a.OwnerViewId)).ToList();
+                scheduleIds = col2.Select(a => ElementIdConverter.GetIntegerValue(a.OwnerViewId)).ToList();
                 col2.Dispose();
             }
 
@@ -350,7 +350,7 @@ namespace App.TextRecords
 
                 if (keepSheetsWithViews)
                 {
-                    int sheetId = ElementIdConverter.x6d58bcd61c285530(s.Id);
+                    int sheetId = ElementIdConverter.GetIntegerValue(s.Id);
                     int count = s.GetAllPlacedViews().Count;
                     count += scheduleIds.Where(a => a == sheetId).Count();
                     if (count > 0)
@@ -503,7 +503,7 @@ namespace App.TextRecords
 
                         // reassign workset
                         Parameter worksetParameter = element.get_Parameter(BuiltInParameter.ELEM_PARTITION_PARAM);
-                        if (PluginUtilities.x0e730fdab2671cbd(worksetParameter))
+                        if (PluginUtilities.IsSettable(worksetParameter))
                         {
                             worksetParameter.Set(hiddenWorksetId);
                         }
@@ -634,8 +634,8 @@ namespace App.TextRecords
                     .Where(a => a.IsShared)
                     .First();
 
-            XYZ position = PluginUtilities.x7e10b87318d3047d(surveyPoint);
-            XYZ sharedPosition = PluginUtilities.x7e10b87318d3047d(sharedSurveyPoint);
+            XYZ position = PluginUtilities.GetPosition(surveyPoint);
+            XYZ sharedPosition = PluginUtilities.GetPosition(sharedSurveyPoint);
             string message = string.Empty;
             if (TransmitWorkflow.OriginPoint == null || TransmitWorkflow.BasePoint == null)
             {
@@ -652,18 +652,18 @@ namespace App.TextRecords
                 {
                     document.Title,
                     message + PropertyKeys.ProjectBasePointSuffix(),
-                    PluginUtilities.x175a380799fcbcfb(position.X).ToString(),
-                    PluginUtilities.x175a380799fcbcfb(position.Y).ToString(),
-                    PluginUtilities.x175a380799fcbcfb(position.Z).ToString(),
+                    PluginUtilities.FeetToMillimetres(position.X).ToString(),
+                    PluginUtilities.FeetToMillimetres(position.Y).ToString(),
+                    PluginUtilities.FeetToMillimetres(position.Z).ToString(),
                 };
                 CleanupUtilities.ReportRows.Add(logInfo);
                 var logInfo2 = new List<string>()
                 {
                     document.Title,
                     message + PropertyKeys.SurveyPointSuffix(),
-                    PluginUtilities.x175a380799fcbcfb(sharedPosition.X).ToString(),
-                    PluginUtilities.x175a380799fcbcfb(sharedPosition.Y).ToString(),
-                    PluginUtilities.x175a380799fcbcfb(sharedPosition.Z).ToString(),
+                    PluginUtilities.FeetToMillimetres(sharedPosition.X).ToString(),
+                    PluginUtilities.FeetToMillimetres(sharedPosition.Y).ToString(),
+                    PluginUtilities.FeetToMillimetres(sharedPosition.Z).ToString(),
                 };
                 CleanupUtilities.ReportRows.Add(logInfo2);
             }
@@ -822,7 +822,7 @@ namespace App.TextRecords
 
         private static string ExtractResourceFile(string fileName)
         {
-            string tempPath = Path.Combine(RvBatchTransmit.App.Session.i, fileName);
+            string tempPath = Path.Combine(RvBatchTransmit.App.Session.ConfigFolder, fileName);
             if (!File.Exists(tempPath))
             {
                 string pathPattern = string.Format(PropertyKeys.ResourceNameFormat(), fileName);
@@ -917,7 +917,7 @@ namespace App.TextRecords
                 Phase lastPhase = phaseArray[phaseArray.Size - 1];
 
                 var ph1 = view3D.get_Parameter(BuiltInParameter.VIEW_PHASE);
-                if (PluginUtilities.x0e730fdab2671cbd(ph1))
+                if (PluginUtilities.IsSettable(ph1))
                 {
                     ph1.Set(lastPhase.Id);
                 }
@@ -932,7 +932,7 @@ namespace App.TextRecords
                 if (phaseFilterId != null)
                 {
                     var ph2 = view3D.get_Parameter(BuiltInParameter.VIEW_PHASE_FILTER);
-                    if (PluginUtilities.x0e730fdab2671cbd(ph2))
+                    if (PluginUtilities.IsSettable(ph2))
                     {
                         ph2.Set(phaseFilterId);
                     }
@@ -998,7 +998,7 @@ namespace App.TextRecords
                 {
                     var p = instance.get_Parameter(BuiltInParameter.ELEM_PARTITION_PARAM);
                     // -1002053 elem partition param 
-                    if (PluginUtilities.x0e730fdab2671cbd(p))
+                    if (PluginUtilities.IsSettable(p))
                         p.Set(newWorksetId);
                 }
 
@@ -1045,7 +1045,7 @@ namespace App.TextRecords
                         }
 
                         Parameter worksetParameter = link.get_Parameter(BuiltInParameter.ELEM_PARTITION_PARAM);
-                        if (PluginUtilities.x0e730fdab2671cbd(worksetParameter))
+                        if (PluginUtilities.IsSettable(worksetParameter))
                         {
                             worksetParameter.Set(neededWorksetId.IntegerValue);
                         }
@@ -1087,7 +1087,7 @@ namespace App.TextRecords
                         // https://forums.autodesk.com/t5/revit-api-forum/revit-2022-worksetid-is-no-longer-settable-and-badly-fails-data/m-p/10424676/highlight/true#M56434
                         // каждый параметр необходимо перезаписывать через .Set
                         var p = linkType.get_Parameter(BuiltInParameter.ELEM_PARTITION_PARAM);
-                        if (PluginUtilities.x0e730fdab2671cbd(p))
+                        if (PluginUtilities.IsSettable(p))
                             p.Set(linkWorksetId);
                         else
                         {
@@ -1122,7 +1122,7 @@ namespace App.TextRecords
                     if (linkType.WorksetId.IntegerValue != linkWorksetId)
                     {
                         var p = linkType.get_Parameter(BuiltInParameter.ELEM_PARTITION_PARAM);
-                        if (PluginUtilities.x0e730fdab2671cbd(p))
+                        if (PluginUtilities.IsSettable(p))
                             p.Set(linkWorksetId);
                         else
                         {
@@ -1192,7 +1192,7 @@ namespace App.TextRecords
             {
                 if (e.IsTemplate) continue;
                 // если id в исключениях;
-                if (viewIdsToKeep.Contains(ElementIdConverter.x6d58bcd61c285530(e.Id))) continue;
+                if (viewIdsToKeep.Contains(ElementIdConverter.GetIntegerValue(e.Id))) continue;
                 // если уже найден
                 if (viewNamesToKeep.Contains(e.Name.Trim().ToLower()))
                 {
@@ -1273,7 +1273,7 @@ namespace App.TextRecords
             foreach (var element in col4.Cast<Material>())
             {
                 // it's shared id's list
-                if (!usedMaterialIds.Contains(ElementIdConverter.x6d58bcd61c285530(element.Id)))
+                if (!usedMaterialIds.Contains(ElementIdConverter.GetIntegerValue(element.Id)))
                 {
                     materialIdsToPurge.Add(element.Id);
                 }
@@ -1285,7 +1285,7 @@ namespace App.TextRecords
             List<ElementId> assetIdsToPurge = new List<ElementId>();
             foreach (Element element in col5)
             {
-                if (!usedAppearanceAssetIds.Contains(ElementIdConverter.x6d58bcd61c285530(element.Id)))
+                if (!usedAppearanceAssetIds.Contains(ElementIdConverter.GetIntegerValue(element.Id)))
                 {
                     assetIdsToPurge.Add(element.Id);
                 }
@@ -1298,7 +1298,7 @@ namespace App.TextRecords
             List<ElementId> heatPropertySetElementIdsToPurge = new List<ElementId>();
             foreach (Element element in col6)
             {
-                int id = ElementIdConverter.x6d58bcd61c285530(element.Id);
+                int id = ElementIdConverter.GetIntegerValue(element.Id);
                 // struct
                 if (!usedStructuralAssetIds.Contains(id) && !usedThermalAssetIds.Contains(id))
                 {
@@ -1343,12 +1343,12 @@ namespace App.TextRecords
                 {
                     foreach (var materialId in element.GetMaterialIds(b))
                     {
-                        usedMaterialIds.Add(ElementIdConverter.x6d58bcd61c285530(materialId));
+                        usedMaterialIds.Add(ElementIdConverter.GetIntegerValue(materialId));
                         Material mat = document.GetElement(materialId) as Material;
                         if (mat == null) continue;
-                        usedAppearanceAssetIds.Add(ElementIdConverter.x6d58bcd61c285530(mat.AppearanceAssetId));
-                        usedStructuralAssetIds.Add(ElementIdConverter.x6d58bcd61c285530(mat.StructuralAssetId));
-                        usedThermalAssetIds.Add(ElementIdConverter.x6d58bcd61c285530(mat.ThermalAssetId));
+                        usedAppearanceAssetIds.Add(ElementIdConverter.GetIntegerValue(mat.AppearanceAssetId));
+                        usedStructuralAssetIds.Add(ElementIdConverter.GetIntegerValue(mat.StructuralAssetId));
+                        usedThermalAssetIds.Add(ElementIdConverter.GetIntegerValue(mat.ThermalAssetId));
                         mat.Dispose();
                     }
                 }
@@ -1675,7 +1675,7 @@ namespace App.TextRecords
             // использовать айдишники, чтобы исключить дубликаты
             foreach (ScheduleSheetInstance x in col3)
             {
-                scheduleIdsFromSheets.Add(ElementIdConverter.x6d58bcd61c285530(x.ScheduleId));
+                scheduleIdsFromSheets.Add(ElementIdConverter.GetIntegerValue(x.ScheduleId));
             }
 
             List<int> schedulesOnSheets = new List<int>();
@@ -1689,7 +1689,7 @@ namespace App.TextRecords
                     View v = document.GetElement(vid) as View;
                     if (v.ViewType == ViewType.Schedule)
                     {
-                        schedulesOnSheets.Add(ElementIdConverter.x6d58bcd61c285530(vid));
+                        schedulesOnSheets.Add(ElementIdConverter.GetIntegerValue(vid));
                     }
                 }
             }
@@ -1699,7 +1699,7 @@ namespace App.TextRecords
             foreach (View item in col)
             {
                 if (item.IsTemplate) continue;
-                int id = ElementIdConverter.x6d58bcd61c285530(item.Id);
+                int id = ElementIdConverter.GetIntegerValue(item.Id);
                 if (schedulesOnSheets.Contains(id)) continue;
                 if (scheduleIdsFromSheets.Contains(id)) continue;
                 ViewType tt = item.ViewType;
@@ -1744,7 +1744,7 @@ namespace App.TextRecords
             foreach (View v in col)
             {
                 if (v.IsTemplate) continue;
-                int id = ElementIdConverter.x6d58bcd61c285530(v.Id);
+                int id = ElementIdConverter.GetIntegerValue(v.Id);
                 if (viewIdsToKeep.Contains(id)) continue;
                 // если уже найден
                 if (viewNamesToKeep.Contains(v.Name.Trim().ToLower()))
@@ -1780,7 +1780,7 @@ namespace App.TextRecords
 
                 ElementId viewPortValue = p.AsElementId();
                 if (viewPortValue == ElementId.InvalidElementId) continue;
-                viewIds.Add(ElementIdConverter.x6d58bcd61c285530(viewPortValue));
+                viewIds.Add(ElementIdConverter.GetIntegerValue(viewPortValue));
             }
 
             List<ElementId> iDs = new List<ElementId>();
@@ -1789,7 +1789,7 @@ namespace App.TextRecords
                 .WhereElementIsNotElementType();
             foreach (Element item in col2)
             {
-                if (!viewIds.Contains(ElementIdConverter.x6d58bcd61c285530(item.Id)))
+                if (!viewIds.Contains(ElementIdConverter.GetIntegerValue(item.Id)))
                 {
                     iDs.Add(item.Id);
                 }

@@ -10,7 +10,7 @@ namespace App.TextRecords
     /// </summary>
     internal static class IfcSetupOperations
     {
-        public static void x684cdc3f4c373605(Document document)
+        public static void WriteHeader(Document document)
         {
             IfcHeaderViewModel header = RvBatchTransmit.App.Data.IfcHeaderModel;
             WriteProjectInformation(document, "IFC file header", new Dictionary<string, string>
@@ -42,7 +42,7 @@ namespace App.TextRecords
     /// </summary>
     internal static class IfcSetupExtras
     {
-        public static void x1a4293efc1e51659(Document document)
+        public static void WriteAddress(Document document)
         {
             IfcAddressViewModel address = RvBatchTransmit.App.Data.IfcAddressModel;
             IfcSetupOperations.WriteProjectInformation(document, "IFC address", new Dictionary<string, string>
@@ -64,7 +64,7 @@ namespace App.TextRecords
     /// </summary>
     internal static class IfcDefaultsOperations
     {
-        public static void xc74563d65bcfbcdb(Document document)
+        public static void WriteClassification(Document document)
         {
             IfcClassificationViewModel classification = RvBatchTransmit.App.Data.IfcClassificationModel;
             IfcSetupOperations.WriteProjectInformation(document, "IFC classification", new Dictionary<string, string>

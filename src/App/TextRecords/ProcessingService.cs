@@ -41,7 +41,7 @@ namespace App.TextRecords
             var folders = new List<string> { mainViewModel.RvtFolder, mainViewModel.NwcFolder, mainViewModel.IfcFolder, mainViewModel.DwgFolder };
             string folderPath = folders.Where(x => x != null && Directory.Exists(x)).FirstOrDefault();
 
-            LogWriter service = BatchUtilities.GetCurrentIdlingService();
+            LogWriter service = BatchUtilities.GetLogWriter();
             service.RegisterProcessingWindow(RvBatchTransmit.App.Session, Resources.Strings.Processing_Title, totalFiles, null, folderPath, TransmitWorkflow.LogFile);
 
             RvBatchTransmit.App.Session.ProgressStatus = TransmitState.Processing; //Enable the progress bar on main UI
@@ -76,7 +76,7 @@ namespace App.TextRecords
                 TransmitWorkflow.IsDebugLogging = mainViewModel.DismissErrors;
             }
 
-            LogWriter idleService = BatchUtilities.GetCurrentIdlingService();
+            LogWriter idleService = BatchUtilities.GetLogWriter();
 
             var overrideSite = RvBatchTransmit.App.Data.FileModel.SelectedSiteFile;
             if (overrideSite != null)

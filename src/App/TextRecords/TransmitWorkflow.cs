@@ -96,7 +96,7 @@ namespace App.TextRecords
         // Extention to handle writing to log file...
         public static void AppendLog(string message, string prefix = null)
         {
-            if (prefix == null) File.AppendAllText(LogFile, PropertyKeys.NewLine() + PluginUtilities.x72ee37a008e328f1() + message);
+            if (prefix == null) File.AppendAllText(LogFile, PropertyKeys.NewLine() + PluginUtilities.LogTimestamp() + message);
             else File.AppendAllText(LogFile, PropertyKeys.NewLine() + prefix + message);
         }
 
@@ -311,7 +311,7 @@ namespace App.TextRecords
             }
             finally
             {
-                windowScope.xcae7d57bc067a514();
+                windowScope.Unhook();
             }
 
             openOptions.Dispose();
@@ -341,7 +341,7 @@ namespace App.TextRecords
             }
             finally
             {
-                windowScope.xcae7d57bc067a514();
+                windowScope.Unhook();
             }
 
             openOptions.Dispose();
@@ -596,7 +596,7 @@ namespace App.TextRecords
                                 ElementId wallId = wall.Id;
                                 Parameter worksetParameter = wall.get_Parameter(BuiltInParameter.ELEM_PARTITION_PARAM);
 
-                                if (PluginUtilities.x0e730fdab2671cbd(worksetParameter)) worksetParameter.Set(workset.Id.IntegerValue);
+                                if (PluginUtilities.IsSettable(worksetParameter)) worksetParameter.Set(workset.Id.IntegerValue);
 
                                 List<ElementId> elementIds = new List<ElementId>();
                                 elementIds.Add(wallId);
@@ -751,7 +751,7 @@ namespace App.TextRecords
 
                 Parameter phaseParameter = view.get_Parameter(BuiltInParameter.VIEW_PHASE);
 
-                if (PluginUtilities.x0e730fdab2671cbd(phaseParameter))
+                if (PluginUtilities.IsSettable(phaseParameter))
                 {
                     phaseParameter.Set(phaseId);
                 }
@@ -770,7 +770,7 @@ namespace App.TextRecords
 
                 Parameter phaseFilterParameter = view.get_Parameter(BuiltInParameter.VIEW_PHASE_FILTER);
 
-                if (PluginUtilities.x0e730fdab2671cbd(phaseFilterParameter))
+                if (PluginUtilities.IsSettable(phaseFilterParameter))
                 {
                     phaseFilterParameter.Set(phaseFilter.Id);
                 }
@@ -805,28 +805,28 @@ namespace App.TextRecords
 
             foreach (Phase phase in phases)
             {
-                if (ElementIdConverter.x6d58bcd61c285530(phase.Id) == ElementIdConverter.x6d58bcd61c285530(phaseId))
+                if (ElementIdConverter.GetIntegerValue(phase.Id) == ElementIdConverter.GetIntegerValue(phaseId))
                 {
                     phaseFound = true;
-                    currentAndEarlierPhaseIds.Add(ElementIdConverter.x6d58bcd61c285530(phase.Id));
+                    currentAndEarlierPhaseIds.Add(ElementIdConverter.GetIntegerValue(phase.Id));
                 }
                 else if (phaseFound)
                 {
-                    laterPhaseIds.Add(ElementIdConverter.x6d58bcd61c285530(phase.Id));
+                    laterPhaseIds.Add(ElementIdConverter.GetIntegerValue(phase.Id));
                 }
                 else
                 {
-                    currentAndEarlierPhaseIds.Add(ElementIdConverter.x6d58bcd61c285530(phase.Id));
+                    currentAndEarlierPhaseIds.Add(ElementIdConverter.GetIntegerValue(phase.Id));
                 }
             }
 
             foreach (Element element in new FilteredElementCollector(document).WhereElementIsNotElementType())
             {
                 ElementId createdPhaseId = element.CreatedPhaseId;
-                if (createdPhaseId != null && laterPhaseIds.Contains(ElementIdConverter.x6d58bcd61c285530(createdPhaseId))) elementIds.Add(element.Id);
+                if (createdPhaseId != null && laterPhaseIds.Contains(ElementIdConverter.GetIntegerValue(createdPhaseId))) elementIds.Add(element.Id);
 
                 ElementId demolishedPhaseId = element.DemolishedPhaseId;
-                if (demolishedPhaseId != null && currentAndEarlierPhaseIds.Contains(ElementIdConverter.x6d58bcd61c285530(demolishedPhaseId))) elementIds.Add(element.Id);
+                if (demolishedPhaseId != null && currentAndEarlierPhaseIds.Contains(ElementIdConverter.GetIntegerValue(demolishedPhaseId))) elementIds.Add(element.Id);
             }
 
             return elementIds;
@@ -910,7 +910,7 @@ namespace App.TextRecords
                 }
             }
 
-            windowScope.xcae7d57bc067a514();
+            windowScope.Unhook();
         }
 
         // Extension to create the NWC export options...
@@ -955,9 +955,9 @@ namespace App.TextRecords
                     WriteLog(null, PropertyKeys.ExportingWholeModel(), 0);
             }
 
-            IfcSetupOperations.x684cdc3f4c373605(document);
-            IfcSetupExtras.x1a4293efc1e51659(document);
-            IfcDefaultsOperations.xc74563d65bcfbcdb(document);
+            IfcSetupOperations.WriteHeader(document);
+            IfcSetupExtras.WriteAddress(document);
+            IfcDefaultsOperations.WriteClassification(document);
 
             // Look up the user-defined phase by name...
 
@@ -1085,7 +1085,7 @@ namespace App.TextRecords
             }
             if (selectionMode == ViewSelectionMode.Multiple)
             {
-                string safeViewName = PluginUtilities.xf8bc232305ac3ff8(viewName);
+                string safeViewName = PluginUtilities.ToSafeFileName(viewName);
 
                 if (fileNameType == FileNameType.AppendViewName)
                 {
@@ -1215,7 +1215,7 @@ namespace App.TextRecords
                     }
                 }
 
-                windowScope.xcae7d57bc067a514();
+                windowScope.Unhook();
             }
         }
 
@@ -1315,7 +1315,7 @@ namespace App.TextRecords
                 if (name == PropertyKeys.ThreeDViewTypeName()) name = PropertyKeys.ThreeDViewTypeLabel();
                 else
                 {
-                    name = PluginUtilities.x65448c6d3d225631(name, false);
+                    name = PluginUtilities.ToWords(name, false);
                 }
 
                 ViewTypeItem item = new ViewTypeItem() { Name = name, Type = viewType };
@@ -1385,7 +1385,7 @@ namespace App.TextRecords
 
         public static void WriteLog(string source, string message, int level = 1)
         {
-            LogWriter logWriter = BatchUtilities.GetCurrentIdlingService();
+            LogWriter logWriter = BatchUtilities.GetLogWriter();
             logWriter.UpdateMessage(level, source, message);
         }
 
@@ -1402,11 +1402,11 @@ namespace App.TextRecords
             catch (Exception)
             {
                 AppendLog(PropertyKeys.CouldNotOpenToSynchronize());
-                windowScope.xcae7d57bc067a514();
+                windowScope.Unhook();
                 return;
             }
 
-            windowScope.xcae7d57bc067a514();
+            windowScope.Unhook();
 
             if (document.IsWorkshared)
             {
@@ -1443,7 +1443,7 @@ namespace App.TextRecords
             try
             {
                 if (!Directory.Exists(folder)) Directory.CreateDirectory(folder);
-                File.WriteAllText(LogFile, PluginUtilities.x72ee37a008e328f1() + PropertyKeys.LogHeader());
+                File.WriteAllText(LogFile, PluginUtilities.LogTimestamp() + PropertyKeys.LogHeader());
                 return true;
             }
             catch (Exception)

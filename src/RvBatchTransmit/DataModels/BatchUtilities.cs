@@ -19,18 +19,18 @@ namespace RvBatchTransmit.DataModels
     /// </summary>
     public class BatchUtilities
     {
-        private static readonly LogWriter idlingService = new LogWriter();
+        private static readonly LogWriter logWriter = new LogWriter();
 
         public BatchUtilities(string majorRv, string exeName, Version version, string configPath, string config, string icon)
         {
             MajorRv = majorRv;
             ExeName = exeName;
             AddinVersion = version;
-            i = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), configPath);
-            Directory.CreateDirectory(i);
-            ConfigFile = Path.Combine(i, config);
+            ConfigFolder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), configPath);
+            Directory.CreateDirectory(ConfigFolder);
+            ConfigFile = Path.Combine(ConfigFolder, config);
             Icon = icon;
-            START_DIALOG = new MainWindowHook(this);
+            MainWindowHook = new MainWindowHook(this);
             ExceptionForm = new ExceptionForm(this);
         }
 
@@ -39,7 +39,7 @@ namespace RvBatchTransmit.DataModels
         public string Version => MajorRv;
         public string ExeName { get; }
         public Version AddinVersion { get; }
-        public string i { get; }
+        public string ConfigFolder { get; }
         public string ConfigFile { get; }
         public string Icon { get; }
 
@@ -55,10 +55,10 @@ namespace RvBatchTransmit.DataModels
         public TransmitState ProgressStatus { get; set; } = TransmitState.Normal;
         public LicCheckResult LicResult { get; private set; } = LicCheckResult.NotChecked;
 
-        public MainWindowHook START_DIALOG { get; }
+        public MainWindowHook MainWindowHook { get; }
         public ExceptionForm ExceptionForm { get; }
 
-        public static LogWriter GetCurrentIdlingService() => idlingService;
+        public static LogWriter GetLogWriter() => logWriter;
 
         // Shows the add-in's window owned by Revit's main window.
         public void ShowWindow(Window window, bool modal)

@@ -22,7 +22,7 @@ namespace RvBatchTransmit.Helpers
         {
             lock (_sync)
             {
-                File.AppendAllText(Path.Combine(_session.i, _session.ExeName + ".log"),
+                File.AppendAllText(Path.Combine(_session.ConfigFolder, _session.ExeName + ".log"),
                     $"{DateTime.Now:yyyy-MM-dd HH:mm:ss} {information}\n{ex}\n\n");
             }
 

@@ -26,30 +26,30 @@ namespace RvBatchTransmit.Helpers
         }
 
         // The time stamp that starts each log line.
-        public static string x72ee37a008e328f1() => DateTime.Now.ToString("[yyyy-MM-dd HH:mm:ss] ");
+        public static string LogTimestamp() => DateTime.Now.ToString("[yyyy-MM-dd HH:mm:ss] ");
 
         // Whether the parameter exists and can be set.
-        public static bool x0e730fdab2671cbd(Parameter parameter) => parameter != null && !parameter.IsReadOnly;
+        public static bool IsSettable(Parameter parameter) => parameter != null && !parameter.IsReadOnly;
 
         // An enum name as words: "FloorPlan" is "Floor Plan".
-        public static string x65448c6d3d225631(string name, bool lowerCase)
+        public static string ToWords(string name, bool lowerCase)
         {
             string words = Regex.Replace(name, "(?<=[a-z0-9])(?=[A-Z])", " ");
             return lowerCase ? words.ToLower() : words;
         }
 
-        public static double x40c769b614b46c1c(double millimetres) => millimetres / MillimetresPerFoot;
+        public static double MillimetresToFeet(double millimetres) => millimetres / MillimetresPerFoot;
 
-        public static double x175a380799fcbcfb(double feet) => feet * MillimetresPerFoot;
+        public static double FeetToMillimetres(double feet) => feet * MillimetresPerFoot;
 
-        public static XYZ x7e10b87318d3047d(BasePoint basePoint) => basePoint.Position;
+        public static XYZ GetPosition(BasePoint basePoint) => basePoint.Position;
 
         // A view name made safe as a file or folder name.
-        public static string xf8bc232305ac3ff8(string viewName) => Regex.Replace(viewName, @"[<>:""/\\|?*\x00-\x1F]", "_").Trim();
+        public static string ToSafeFileName(string viewName) => Regex.Replace(viewName, @"[<>:""/\\|?*\x00-\x1F]", "_").Trim();
     }
 
     public static class ElementIdConverter
     {
-        public static int x6d58bcd61c285530(ElementId id) => (int)id.Value;
+        public static int GetIntegerValue(ElementId id) => (int)id.Value;
     }
 }
