@@ -66,8 +66,8 @@ namespace App.TextRecords
             if (mainVM.DismissWarnings || mainVM.DismissErrors)
             {
                 Autodesk.Revit.ApplicationServices.Application.RegisterFailuresProcessor(new FailuresProcessor());
-                TransmitWorkflow.IsSilentMode = mainVM.DismissWarnings;
-                TransmitWorkflow.IsDebugLogging = mainVM.DismissErrors;
+                TransmitWorkflow.DismissWarnings = mainVM.DismissWarnings;
+                TransmitWorkflow.DismissErrors = mainVM.DismissErrors;
             }
 
             var monitor = BatchUtilities.GetLogWriter();
@@ -91,8 +91,8 @@ namespace App.TextRecords
                     {
                         fileData.RemoveAt(index);
 
-                        TransmitWorkflow.OriginPoint = null;
-                        TransmitWorkflow.BasePoint = null;
+                        TransmitWorkflow.ProjectBasePoint = null;
+                        TransmitWorkflow.SurveyPoint = null;
                     }
                 }
             }
@@ -115,9 +115,9 @@ namespace App.TextRecords
                 string localFile = model.LocalPath;
                 string modelName = model.Name;
 
-                var info = null as BasicFileInfo;
-                var path = null as ModelPath;
-                var doc = null as Document;
+                BasicFileInfo info = null;
+                ModelPath path = null;
+                Document doc = null;
 
                 if (monitor.UpdateMessage(0, $@"Opening {modelName} file...", SummaryMessage) == PromptResult.Cancelled)
                 {
@@ -188,7 +188,7 @@ namespace App.TextRecords
 
                     //　Phase
 
-                    var phaseId = null as ElementId;
+                    ElementId phaseId = null;
                     if (mainVM.RvtPhaseName != null)
                     {
                         var phaseName = mainVM.RvtPhaseName.Trim().ToLower();
@@ -274,8 +274,8 @@ namespace App.TextRecords
                 TaskDialog.Show(@$"Export Result", "All Models have been processed.");
             }
 
-            TransmitWorkflow.IsSilentMode = false;
-            TransmitWorkflow.IsDebugLogging = false;
+            TransmitWorkflow.DismissWarnings = false;
+            TransmitWorkflow.DismissErrors = false;
         }
 
         static void DeleteTempFiles(List<FileItem> fileData)

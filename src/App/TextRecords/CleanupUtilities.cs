@@ -142,7 +142,7 @@ namespace App.TextRecords
             if (TransmitWorkflow.IsBatchRunning) return;
             if (!document.IsWorkshared) return;
             // попытка найти существующий workset
-            int gridsAndLevelWorksetId = -1;
+            int cadLinksWorksetId = -1;
             var filteredWorksetCollector = new FilteredWorksetCollector(document);
             // очень важно добавить типы рабочих наборов
             filteredWorksetCollector.OfKind(WorksetKind.UserWorkset);
@@ -151,7 +151,7 @@ namespace App.TextRecords
                 string worksetName = workset.Name.ToLower().Trim();
                 if (worksetName == PropertyKeys.CadLinksWorksetMatch())
                 {
-                    gridsAndLevelWorksetId = workset.Id.IntegerValue;
+                    cadLinksWorksetId = workset.Id.IntegerValue;
                     break;
                 }
             }
@@ -160,9 +160,9 @@ namespace App.TextRecords
             {
                 transaction.Start();
                 // создаем рабочий набор, если он не найден
-                if (gridsAndLevelWorksetId == -1)
+                if (cadLinksWorksetId == -1)
                 {
-                    gridsAndLevelWorksetId = Workset.Create(document, PropertyKeys.CadLinksWorksetName()).Id.IntegerValue;
+                    cadLinksWorksetId = Workset.Create(document, PropertyKeys.CadLinksWorksetName()).Id.IntegerValue;
                 }
 
                 FilteredElementCollector col = new FilteredElementCollector(document).OfClass(typeof(ImportInstance));
@@ -172,7 +172,7 @@ namespace App.TextRecords
 
                     // -1002053 elem partition param 
                     if (PluginUtilities.IsSettable(p))
-                        p.Set(gridsAndLevelWorksetId);
+                        p.Set(cadLinksWorksetId);
                 }
 
                 transaction.Commit();
@@ -284,8 +284,8 @@ namespace App.TextRecords
                 {
                     Parameter para1 = v.get_Parameter(BuiltInParameter.VIEWER_SHEET_NUMBER);
                     Parameter para2 = v.get_Parameter(BuiltInParameter.VIEWER_SHEET_NAME);
-                    string sheetName = para1?.AsString();
-                    string sheetNumber = para2?.AsString();
+                    string sheetNumber = para1?.AsString();
+                    string sheetName = para2?.AsString();
                     if (sheetName != null || sheetNumber != null)
                     {
                         continue;
@@ -295,11 +295,11 @@ namespace App.TextRecords
                 viewsToPurge.Add(v.Id);
             }
 
-            var viewsToPurgeWithoutNulls = viewsToPurge.Where(id => !viewIdsToKeep.Contains(ElementIdConverter.GetIntegerValue(id))).ToList();
+            var viewIdsToPurge = viewsToPurge.Where(id => !viewIdsToKeep.Contains(ElementIdConverter.GetIntegerValue(id))).ToList();
             using (Transaction transaction = new Transaction(document, PropertyKeys.PurgeViewsTransaction()))
             {
                 transaction.Start();
-                DeleteElements(document, viewsToPurgeWithoutNulls, PropertyKeys.PurgeViewsStep());
+                DeleteElements(document, viewIdsToPurge, PropertyKeys.PurgeViewsStep());
                 transaction.Commit();
             }
         }
@@ -456,7 +456,7 @@ namespace App.TextRecords
         {
             if (TransmitWorkflow.IsBatchRunning) return;
             if (!document.IsWorkshared) return;
-            int hiddenWorksetId = -1;
+            int levelsAndGridsWorksetId = -1;
             var filteredWorksetCollector = new FilteredWorksetCollector(document)
                 .OfKind(WorksetKind.UserWorkset);
             foreach (var workset in filteredWorksetCollector)
@@ -464,17 +464,17 @@ namespace App.TextRecords
                 string worksetName = workset.Name.ToLower();
                 if (worksetName.Contains(PropertyKeys.LevelsAndGridsWorksetMatch()))
                 {
-                    hiddenWorksetId = workset.Id.IntegerValue;
+                    levelsAndGridsWorksetId = workset.Id.IntegerValue;
                     break;
                 }
             }
 
-            if (hiddenWorksetId == -1)
+            if (levelsAndGridsWorksetId == -1)
             {
                 using (Transaction transaction = new Transaction(document, PropertyKeys.CreateLevelsAndGridsWorksetTransaction()))
                 {
                     transaction.Start();
-                    hiddenWorksetId = Workset.Create(document, PropertyKeys.LevelsAndGridsWorksetName()).Id.IntegerValue;
+                    levelsAndGridsWorksetId = Workset.Create(document, PropertyKeys.LevelsAndGridsWorksetName()).Id.IntegerValue;
                     transaction.Commit();
                 }
             }
@@ -488,7 +488,7 @@ namespace App.TextRecords
                 foreach (var element in new FilteredElementCollector(document)
                              .WherePasses(categoryFilter).WhereElementIsNotElementType().ToList())
                 {
-                    if (element.WorksetId.IntegerValue != hiddenWorksetId)
+                    if (element.WorksetId.IntegerValue != levelsAndGridsWorksetId)
                     {
                         // try ungroup
                         var tryGroup = element.GroupId;
@@ -505,7 +505,7 @@ namespace App.TextRecords
                         Parameter worksetParameter = element.get_Parameter(BuiltInParameter.ELEM_PARTITION_PARAM);
                         if (PluginUtilities.IsSettable(worksetParameter))
                         {
-                            worksetParameter.Set(hiddenWorksetId);
+                            worksetParameter.Set(levelsAndGridsWorksetId);
                         }
                         else
                         {
@@ -625,28 +625,22 @@ namespace App.TextRecords
                 .OfClass(typeof(BasePoint))
                 .WhereElementIsNotElementType().Cast<BasePoint>();
 
-            BasePoint surveyPoint =
-                co.Select(a => a)
-                    .Where(a => !a.IsShared)
-                    .First();
-            BasePoint sharedSurveyPoint =
-                co.Select(a => a)
-                    .Where(a => a.IsShared)
-                    .First();
+            BasePoint projectBasePoint = co.Where(a => !a.IsShared).First();
+            BasePoint surveyPoint = co.Where(a => a.IsShared).First();
 
-            XYZ position = PluginUtilities.GetPosition(surveyPoint);
-            XYZ sharedPosition = PluginUtilities.GetPosition(sharedSurveyPoint);
+            XYZ position = PluginUtilities.GetPosition(projectBasePoint);
+            XYZ sharedPosition = PluginUtilities.GetPosition(surveyPoint);
             string message = string.Empty;
-            if (TransmitWorkflow.OriginPoint == null || TransmitWorkflow.BasePoint == null)
+            if (TransmitWorkflow.ProjectBasePoint == null || TransmitWorkflow.SurveyPoint == null)
             {
-                TransmitWorkflow.OriginPoint = position;
-                TransmitWorkflow.BasePoint = sharedPosition;
+                TransmitWorkflow.ProjectBasePoint = position;
+                TransmitWorkflow.SurveyPoint = sharedPosition;
                 message = PropertyKeys.BasePointRecorded();
             }
 
-            bool sameX = position.DistanceTo(TransmitWorkflow.OriginPoint) > CleanupUtilities.DistanceTolerance;
-            bool sameY = sharedPosition.DistanceTo(TransmitWorkflow.BasePoint) > CleanupUtilities.DistanceTolerance;
-            if (message.Length > 0 | sameX | sameY)
+            bool projectBasePointMoved = position.DistanceTo(TransmitWorkflow.ProjectBasePoint) > CleanupUtilities.DistanceTolerance;
+            bool surveyPointMoved = sharedPosition.DistanceTo(TransmitWorkflow.SurveyPoint) > CleanupUtilities.DistanceTolerance;
+            if (message.Length > 0 | projectBasePointMoved | surveyPointMoved)
             {
                 var logInfo = new List<string>()
                 {
@@ -668,7 +662,7 @@ namespace App.TextRecords
                 CleanupUtilities.ReportRows.Add(logInfo2);
             }
 
-            return sameX | sameY;
+            return projectBasePointMoved | surveyPointMoved;
         }
 
         #endregion
@@ -691,7 +685,7 @@ namespace App.TextRecords
                 }
             }
 
-            string fileName = string.Format(PropertyKeys.TitleBlockFileNameFormat(), TransmitWorkflow.PendingTaskCount.ToString());
+            string fileName = string.Format(PropertyKeys.TitleBlockFileNameFormat(), TransmitWorkflow.RevitVersion.ToString());
             var sheetPath = ExtractResourceFile(fileName);
             IFamilyLoadOptions lo = new FamilyLoadOptions();
             Family f2 = null;
@@ -799,7 +793,7 @@ namespace App.TextRecords
         public static DefinitionFile OpenSharedParameterFile()
         {
             string sharedFilePath = null;
-            if (TransmitWorkflow.PendingTaskCount < 2020)
+            if (TransmitWorkflow.RevitVersion < 2020)
             {
                 sharedFilePath = PropertyKeys.SharedParameters2019FileName();
                 if (!File.Exists(sharedFilePath))
@@ -1428,7 +1422,7 @@ namespace App.TextRecords
                         continue;
                     }
 
-                    ids.Add(new ElementId((long)int.Parse(viewTemplateId)));
+                    ids.Add(new ElementId(int.Parse(viewTemplateId)));
                 }
             }
 
@@ -1723,8 +1717,8 @@ namespace App.TextRecords
 
                 Parameter para1 = item.get_Parameter(BuiltInParameter.VIEWER_SHEET_NUMBER);
                 Parameter para2 = item.get_Parameter(BuiltInParameter.VIEWER_SHEET_NAME);
-                string sheetName = para1?.AsString();
-                string sheetNumber = para2?.AsString();
+                string sheetNumber = para1?.AsString();
+                string sheetName = para2?.AsString();
                 if (sheetName == null && sheetNumber == null)
                 {
                     viewsToPurge.Add(item.Id);

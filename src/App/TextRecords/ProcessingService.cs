@@ -41,8 +41,8 @@ namespace App.TextRecords
             var folders = new List<string> { mainViewModel.RvtFolder, mainViewModel.NwcFolder, mainViewModel.IfcFolder, mainViewModel.DwgFolder };
             string folderPath = folders.Where(x => x != null && Directory.Exists(x)).FirstOrDefault();
 
-            LogWriter service = BatchUtilities.GetLogWriter();
-            service.RegisterProcessingWindow(RvBatchTransmit.App.Session, Resources.Strings.Processing_Title, totalFiles, null, folderPath, TransmitWorkflow.LogFile);
+            LogWriter logWriter = BatchUtilities.GetLogWriter();
+            logWriter.RegisterProcessingWindow(RvBatchTransmit.App.Session, Resources.Strings.Processing_Title, totalFiles, null, folderPath, TransmitWorkflow.LogFile);
 
             RvBatchTransmit.App.Session.ProgressStatus = TransmitState.Processing; //Enable the progress bar on main UI
 
@@ -57,7 +57,7 @@ namespace App.TextRecords
                 // Re-process the failed ones
                 TransmitFiles(failedItems);
             }
-            service.UnRegisterWindow();
+            logWriter.UnRegisterWindow();
 
             RvBatchTransmit.App.Session.ProgressStatus = TransmitState.Normal; // Disable the progress bar on main UI
         }
@@ -72,11 +72,11 @@ namespace App.TextRecords
             if (mainViewModel.DismissWarnings || mainViewModel.DismissErrors)
             {
                 Autodesk.Revit.ApplicationServices.Application.RegisterFailuresProcessor(new FailuresProcessor());
-                TransmitWorkflow.IsSilentMode = mainViewModel.DismissWarnings;
-                TransmitWorkflow.IsDebugLogging = mainViewModel.DismissErrors;
+                TransmitWorkflow.DismissWarnings = mainViewModel.DismissWarnings;
+                TransmitWorkflow.DismissErrors = mainViewModel.DismissErrors;
             }
 
-            LogWriter idleService = BatchUtilities.GetLogWriter();
+            LogWriter logWriter = BatchUtilities.GetLogWriter();
 
             var overrideSite = RvBatchTransmit.App.Data.FileModel.SelectedSiteFile;
             if (overrideSite != null)
@@ -87,7 +87,7 @@ namespace App.TextRecords
                     overrideSite = null;
                     string siteMessage = $"Selected master site file has been filtered or rejected from batch. " +
                         $"Export operation has stopped.";
-                    idleService.UpdateMessage(0, null, siteMessage);
+                    logWriter.UpdateMessage(0, null, siteMessage);
                     TransmitWorkflow.AppendLog(siteMessage, null);
                 }
                 else
@@ -96,8 +96,8 @@ namespace App.TextRecords
                     if (index != -1)
                     {
                         filesToProcess.RemoveAt(index);
-                        TransmitWorkflow.OriginPoint = null;
-                        TransmitWorkflow.BasePoint = null;
+                        TransmitWorkflow.ProjectBasePoint = null;
+                        TransmitWorkflow.SurveyPoint = null;
                     }
                 }
             }
@@ -117,26 +117,26 @@ namespace App.TextRecords
                 string filepath = file.LocalPath;
                 string filename = Path.GetFileNameWithoutExtension(filepath);
 
-                if (idleService.CheckIfCancelled())
+                if (logWriter.CheckIfCancelled())
                 {
-                    idleService.CloseWindow();
+                    logWriter.CloseWindow();
                     break;
                 }
                 else
                 {
-                    if (idleService.UpdateMessage(0, Resources.Strings.Running_Operation_Begin + filename + Resources.Strings.Running_Operation_Begin_Grey, message) == PromptResult.Cancelled)
+                    if (logWriter.UpdateMessage(0, Resources.Strings.Running_Operation_Begin + filename + Resources.Strings.Running_Operation_Begin_Grey, separatorLine) == PromptResult.Cancelled)
                     {
-                        idleService.CloseWindow();
+                        logWriter.CloseWindow();
                         break;
                     }
                 }
 
-                TransmitWorkflow.AppendLog(message, null);
+                TransmitWorkflow.AppendLog(separatorLine, null);
                 TransmitWorkflow.AppendLog(Resources.Strings.Running_Operation_Initialize + filename + Resources.Strings.Running_Operation_Begin_Grey, null);
 
                 if (!File.Exists(filepath))
                 {
-                    idleService.UpdateMessage(1, null, Resources.Strings.The_Input_File_1 + filepath + Resources.Strings.The_Input_File_2);
+                    logWriter.UpdateMessage(1, null, Resources.Strings.The_Input_File_1 + filepath + Resources.Strings.The_Input_File_2);
                     continue;
                 }
 
@@ -151,36 +151,36 @@ namespace App.TextRecords
                     if (failedItems != null)
                     {
                         failedItems.Add(file);
-                        idleService.UpdateMessage(-1, null, Resources.Strings.Second_Chance);
+                        logWriter.UpdateMessage(-1, null, Resources.Strings.Second_Chance);
                         continue;
                     }
                     else
                     {
-                        idleService.UpdateMessage(1, null, Resources.Strings.Extract_Error);
+                        logWriter.UpdateMessage(1, null, Resources.Strings.Extract_Error);
                         continue;
                     }
                 }
                 if (fileInfo == null || !fileInfo.IsSavedInCurrentVersion)
                 {
-                    idleService.UpdateMessage(1, null, Resources.Strings.Extract_Error); // Not compatible
+                    logWriter.UpdateMessage(1, null, Resources.Strings.Extract_Error); // Not compatible
                     continue;
                 }
 
                 // Check if file is read-only
                 FileInfo file_info = new FileInfo(filepath);
-                bool isReadOnly = !file_info.IsReadOnly;
+                bool isWritable = !file_info.IsReadOnly;
 
                 // Convert file to ModelPath
                 ModelPath modelPath = ModelPathUtils.ConvertUserVisiblePathToModelPath(filepath);
 
                 // Open Revit file
                 TransmissionData transData = null;
-                Document doc = TransmitWorkflow.OpenDocumentForExport(mainViewModel, fileInfo, isReadOnly, modelPath, out transData);
-                if (doc == null) idleService.UpdateMessage(1, null, Resources.Strings.Operation_ेop_Error);
+                Document doc = TransmitWorkflow.OpenDocumentForExport(mainViewModel, fileInfo, isWritable, modelPath, out transData);
+                if (doc == null) logWriter.UpdateMessage(1, null, Resources.Strings.Operation_Open_Error);
                 else
                 {
                     // Determine phase id
-                    ElementId experimentalPhaseId = null;
+                    ElementId phaseId = null;
                     if (mainViewModel.RvtPhaseName != null)
                     {
                         string phaseName = mainViewModel.RvtPhaseName.Trim().ToLower();
@@ -188,38 +188,38 @@ namespace App.TextRecords
                         {
                             if (phase.Name.Trim().ToLower() == phaseName)
                             {
-                                experimentalPhaseId = phase.Id;
+                                phaseId = phase.Id;
                                 break;
                             }
                         }
                     }
 
                     // Fall back to the last phase of the model
-                    if (experimentalPhaseId == null) experimentalPhaseId = doc.Phases[doc.Phases.Size - 1].Id;
+                    if (phaseId == null) phaseId = doc.Phases[doc.Phases.Size - 1].Id;
 
                     // Clean up and save Revit file
                     if (mainViewModel.RvtRequired)
                     {
-                        TransmitWorkflow.ProcessDocumentCleanup(mainViewModel, doc, overrideSite, experimentalPhaseId);
+                        TransmitWorkflow.ProcessDocumentCleanup(mainViewModel, doc, overrideSite, phaseId);
                         TransmitWorkflow.SaveOpenDocument(doc, mainViewModel);
                         TransmitWorkflow.SaveDocumentCopy(mainViewModel, fileInfo, doc, filename, false);
                     }
 
                     // Export Navisworks
-                    if (mainViewModel.NwcRequired) TransmitWorkflow.ExportNavisworks(mainViewModel, doc, filename, experimentalPhaseId);
+                    if (mainViewModel.NwcRequired) TransmitWorkflow.ExportNavisworks(mainViewModel, doc, filename, phaseId);
 
                     // Export IFC
-                    if (mainViewModel.IfcRequired) TransmitWorkflow.ExportIfc(mainViewModel, doc, filename, experimentalPhaseId);
+                    if (mainViewModel.IfcRequired) TransmitWorkflow.ExportIfc(mainViewModel, doc, filename, phaseId);
 
                     // Export DWG
-                    if (mainViewModel.DwgRequired) TransmitWorkflow.ExportDwg(mainViewModel, doc, filename, experimentalPhaseId);
+                    if (mainViewModel.DwgRequired) TransmitWorkflow.ExportDwg(mainViewModel, doc, filename, phaseId);
 
                     // Close RVT file
                     TransmitWorkflow.CloseDocumentSafely(doc);
-                    idleService.UpdateMessage(1, null, Resources.Strings.Post_Check);
+                    logWriter.UpdateMessage(1, null, Resources.Strings.Post_Check);
 
                     // Mark the model as transmitted and synchronize it when it is workshared
-                    if (isReadOnly && transData != null)
+                    if (isWritable && transData != null)
                     {
                         transData.IsTransmitted = true;
                         try
@@ -229,7 +229,7 @@ namespace App.TextRecords
                         catch (Exception)
                         {
                             string messageCloud = $"Model is not shared in the cloud. Skipping unload for CLCD update.";
-                            idleService.UpdateMessage(0, null, messageCloud); // Skip if error
+                            logWriter.UpdateMessage(0, null, messageCloud); // Skip if error
                             TransmitWorkflow.AppendLog(messageCloud, null);
                         }
 
@@ -248,19 +248,19 @@ namespace App.TextRecords
 
             if (failedItems == null || failedItems.Count == 0)
             {
-                idleService.UpdateMessage(0, Resources.Strings.Done, message);
-                idleService.UpdateMessage(0, Resources.Strings.Done, Resources.Strings.Processing_Done);
-                TransmitWorkflow.AppendLog(message, null);
+                logWriter.UpdateMessage(0, Resources.Strings.Done, separatorLine);
+                logWriter.UpdateMessage(0, Resources.Strings.Done, Resources.Strings.Processing_Done);
+                TransmitWorkflow.AppendLog(separatorLine, null);
                 TransmitWorkflow.AppendLog(Resources.Strings.Processing_Done, null);
-                TransmitWorkflow.AppendLog(message, null);
+                TransmitWorkflow.AppendLog(separatorLine, null);
                 TaskDialog.Show(Resources.Strings.Processing_Done_Title, Resources.Strings.Processing_Done);
             }
 
-            TransmitWorkflow.IsSilentMode = false;
-            TransmitWorkflow.IsDebugLogging = false;
+            TransmitWorkflow.DismissWarnings = false;
+            TransmitWorkflow.DismissErrors = false;
         }
 
-        private static string message = Resources.Strings.Extract_NotFile;
+        private static string separatorLine = Resources.Strings.Processing_Separator;
 
         #endregion
     }

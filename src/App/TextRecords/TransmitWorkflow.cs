@@ -28,10 +28,10 @@ namespace App.TextRecords
         private static TransactWithCentralOptions transactOptions;
         private static SynchronizeWithCentralOptions syncOptions;
         private static RelinquishOptions relinquishOptions;
-        public static bool IsSilentMode = false;
-        public static bool IsDebugLogging = false;
-        public static XYZ OriginPoint = null;
-        public static XYZ BasePoint = null;
+        public static bool DismissWarnings = false;
+        public static bool DismissErrors = false;
+        public static XYZ ProjectBasePoint = null;
+        public static XYZ SurveyPoint = null;
         private static string tempDocumentName = PropertyKeys.TempDocumentName();
         public static Dictionary<string, ElementId> ViewIdByPath = new Dictionary<string, ElementId>();
         public static List<BuiltInCategory> HiddenCategories = new List<BuiltInCategory>()
@@ -54,7 +54,7 @@ namespace App.TextRecords
             ViewType.SystemBrowser,
             ViewType.Undefined
         };
-        public static int PendingTaskCount;
+        public static int RevitVersion;
         public static bool IsBatchRunning;
         public static bool ShouldCloseSaveDialogs = false;
 
@@ -1372,8 +1372,8 @@ namespace App.TextRecords
 
             if (text == PropertyKeys.OkButton() || text == PropertyKeys.CloseButton() || text == PropertyKeys.IgnoreAndContinueButton() || text == PropertyKeys.NoButton() || text == PropertyKeys.DeleteElementsButton())
             {
-                NativeMethods.SendMessage(hwnd, (uint)513, 0, 0);
-                NativeMethods.SendMessage(hwnd, (uint)514, 0, 0);
+                NativeMethods.SendMessage(hwnd, 513, 0, 0);
+                NativeMethods.SendMessage(hwnd, 514, 0, 0);
             }
 
             return true;

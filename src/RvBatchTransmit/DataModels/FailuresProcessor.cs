@@ -4,7 +4,7 @@ using Autodesk.Revit.DB;
 namespace RvBatchTransmit.DataModels
 {
     /// <summary>
-    ///     Deletes the warnings in silent mode and resolves the errors when errors are dismissed, so the batch never waits.
+    ///     Deletes the warnings when warnings are dismissed and resolves the errors when errors are dismissed, so the batch never waits.
     /// </summary>
     public class FailuresProcessor : IFailuresProcessor
     {
@@ -18,8 +18,8 @@ namespace RvBatchTransmit.DataModels
             foreach (FailureMessageAccessor message in data.GetFailureMessages())
             {
                 FailureSeverity severity = message.GetSeverity();
-                if (severity == FailureSeverity.Warning && TransmitWorkflow.IsSilentMode) data.DeleteWarning(message);
-                else if (severity == FailureSeverity.Error && TransmitWorkflow.IsDebugLogging)
+                if (severity == FailureSeverity.Warning && TransmitWorkflow.DismissWarnings) data.DeleteWarning(message);
+                else if (severity == FailureSeverity.Error && TransmitWorkflow.DismissErrors)
                 {
                     data.ResolveFailure(message);
                     resolved = true;

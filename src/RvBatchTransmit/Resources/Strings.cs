@@ -15,8 +15,8 @@ namespace RvBatchTransmit.Resources
         public static string The_Input_File_2 = " does not exist.";
         public static string Second_Chance = "The file information could not be read: the file is tried again at the end.";
         public static string Extract_Error = "This file cannot be exported.";
-        public static string Extract_NotFile = "--------------------------------------------------";
-        public static string Operation_ेop_Error = "The file could not be opened.";
+        public static string Processing_Separator = "--------------------------------------------------";
+        public static string Operation_Open_Error = "The file could not be opened.";
         public static string Post_Check = "File closed.";
         public static string Done = "Done";
         public static string Processing_Done = "All files have been processed.";
