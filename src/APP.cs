@@ -30,7 +30,7 @@ internal class App : IExternalApplication
 
     public static string HelpTopic = PropertyKeys.HelpTopicName();
 
-    public Result OnStartup(UIControlledApplication a)
+    public Result OnStartup(UIControlledApplication application)
     {
         try
         {
@@ -50,8 +50,8 @@ internal class App : IExternalApplication
 
             Session = new BatchUtilities(majorRv, exeName, version, configPath, config, icon);
 
-            Session.UiControlledApplication = a;
-            Session.ControlledApplication = a.ControlledApplication;
+            Session.UiControlledApplication = application;
+            Session.ControlledApplication = application.ControlledApplication;
 
             Session.MainHandle = Session.MainWindowHook.GetHandle();
             Session.MainWindow = (HwndSource.FromHwnd(Session.MainHandle)
@@ -60,7 +60,7 @@ internal class App : IExternalApplication
 
             CommandHandler = new CommandEventHandler();
 
-            var panel = Session.MainWindowHook.CreateRibbonPanel(a);
+            var panel = Session.MainWindowHook.CreateRibbonPanel(application);
 
             var pushButtonData = new PushButtonData(
                 PropertyKeys.ButtonName(),
@@ -99,7 +99,7 @@ internal class App : IExternalApplication
         }
     }
 
-    public Result OnShutdown(UIControlledApplication a)
+    public Result OnShutdown(UIControlledApplication application)
     {
         try
         {
@@ -115,7 +115,7 @@ internal class App : IExternalApplication
         }
     }
 
-    public static void HandleApplicationEvent(UIApplication a)
+    public static void HandleApplicationEvent(UIApplication app)
     {
         ShowBatchWindow();
     }
@@ -137,15 +137,15 @@ internal class App : IExternalApplication
 
     public static void RefreshCloudFiles()
     {
-        var selected = Data.FileModel?.CloudModels.Where(kp => kp.IsChecked)
-            .Select(kp => kp.ModelGuid).ToList();
+        var selected = Data.FileModel?.CloudModels.Where(model => model.IsChecked)
+            .Select(model => model.ModelGuid).ToList();
 
-        var st = Data.FileModel.CloudModels;
+        var cloudModels = Data.FileModel.CloudModels;
 
-        st.Clear();
+        cloudModels.Clear();
 
         Data.GetCloudFiles(selected)
-            .ForEach(st.Add);
+            .ForEach(cloudModels.Add);
 
         Data.FileModel.RegisterCloudFileCheckedStates();
     }

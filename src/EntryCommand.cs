@@ -14,14 +14,14 @@ public class EntryCommand : IExternalCommand
 {
     public virtual Result Execute(
         ExternalCommandData
-            a,
-        ref string? b,
-        ElementSet c
+            commandData,
+        ref string? message,
+        ElementSet elements
     )
     {
         try
         {
-            var cmdApp = a.Application;
+            var cmdApp = commandData.Application;
 
             App.Session.UiApplication = cmdApp;
             App.Session.Application = cmdApp.Application;

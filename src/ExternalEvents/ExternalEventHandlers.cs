@@ -8,15 +8,15 @@ namespace ExternalEvents
     public class CommandEventHandler : ExternalEventHandlerBase<string>
     {
         public override void Handle(
-            Autodesk.Revit.UI.UIApplication a,
-            string? b
+            Autodesk.Revit.UI.UIApplication app,
+            string? request
         )
         {
             try
             {
-                if (b == PropertyKeys.ShowWindowCommand()) RvBatchTransmit.App.HandleApplicationEvent(a);
-                else if (b == PropertyKeys.BatchCommand()) BatchTransmitter.RunBatch();
-                else if (b == PropertyKeys.TransmitCommand()) BatchTransmitService.RunTransmit();
+                if (request == PropertyKeys.ShowWindowCommand()) RvBatchTransmit.App.HandleApplicationEvent(app);
+                else if (request == PropertyKeys.BatchCommand()) BatchTransmitter.RunBatch();
+                else if (request == PropertyKeys.TransmitCommand()) BatchTransmitService.RunTransmit();
             }
             catch (Exception ex)
             {
@@ -28,8 +28,8 @@ namespace ExternalEvents
     public class WindowEventHandler : ExternalEventHandlerBase<BatchTransmitWindow>
     {
         public override void Handle(
-            Autodesk.Revit.UI.UIApplication a,
-            BatchTransmitWindow? b
+            Autodesk.Revit.UI.UIApplication app,
+            BatchTransmitWindow? request
         )
         {
             try
@@ -42,15 +42,15 @@ namespace ExternalEvents
         }
     }
 
-    public abstract class ExternalEventHandlerBase<A> : Autodesk.Revit.UI.IExternalEventHandler
+    public abstract class ExternalEventHandlerBase<TRequest> : Autodesk.Revit.UI.IExternalEventHandler
     {
         private readonly object _sync;
-        private A? _request;
+        private TRequest? _request;
         private readonly Autodesk.Revit.UI.ExternalEvent _externalEvent;
 
         public abstract void Handle(
-            Autodesk.Revit.UI.UIApplication a,
-            A? b
+            Autodesk.Revit.UI.UIApplication app,
+            TRequest? request
         );
 
         public ExternalEventHandlerBase()
@@ -60,29 +60,29 @@ namespace ExternalEvents
             _sync = new object();
         }
 
-        public void Execute(Autodesk.Revit.UI.UIApplication a)
+        public void Execute(Autodesk.Revit.UI.UIApplication app)
         {
-            A? l;
+            TRequest? request;
 
             lock (this._sync)
             {
-                l = this._request;
+                request = this._request;
 
                 this._request = default;
             }
 
-            this.Handle(a, l);
+            this.Handle(app, request);
         }
 
         public string GetName() => this.GetType().Name;
 
-        public void Post(A? a)
+        public void Post(TRequest? request)
         {
             Autodesk.Revit.UI.ExternalEvent? send;
 
             lock (this._sync)
             {
-                this._request = a;
+                this._request = request;
                 send = _externalEvent;
             }
 

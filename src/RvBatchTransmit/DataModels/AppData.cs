@@ -101,7 +101,7 @@ namespace RvBatchTransmit.DataModels
                 cloudPaths.Add(fileName);
 
                 string modelGuid = guidAraray.LastOrDefault();
-                double itemsizeInMB = System.Math.Round((double)(new FileInfo(pathStr).Length / 1024f / 1024f), 1);
+                double itemsizeInMB = System.Math.Round(new FileInfo(pathStr).Length / 1024f / 1024f, 1);
                 var item = new FileItem()
                 {
                     SizeInMB = itemsizeInMB,
@@ -144,13 +144,13 @@ namespace RvBatchTransmit.DataModels
             var doc = new XmlDocument();
             doc.Load(filename);
 
-            var selectSingleNodeZero = doc.SelectSingleNode(@"//*[self::ArrayOfAnyType or self::AppData]");
-            if (selectSingleNodeZero == null) return null;
+            var rootNode = doc.SelectSingleNode(@"//*[self::ArrayOfAnyType or self::AppData]");
+            if (rootNode == null) return null;
 
-            var selectSingleNodeOne = selectSingleNodeZero.FirstChild;
-            if (selectSingleNodeOne == null) return null;
+            var appNameNode = rootNode.FirstChild;
+            if (appNameNode == null) return null;
 
-            if (selectSingleNodeOne.InnerText != "RvBatchTransmit") return null;
+            if (appNameNode.InnerText != "RvBatchTransmit") return null;
 
             using (var sr = new StreamReader(filename))
             {

@@ -40,7 +40,7 @@ namespace RvBatchTransmit.ViewModels
         private string rvtPhaseName;
         private string rvtViewName;
         private string coordViewName;
-        private bool startWithSplashScreen;
+        private bool setStartingView;
         private bool createCoordView;
         private bool rvtClearIsTransmitted;
         private string _rvtFolder;
@@ -422,10 +422,10 @@ namespace RvBatchTransmit.ViewModels
         }
         public bool SetStartingView
         {
-            get => startWithSplashScreen;
+            get => setStartingView;
             set
             {
-                startWithSplashScreen = value;
+                setStartingView = value;
                 OnPropertyChanged(nameof(SetStartingView));
             }
         }
@@ -1908,17 +1908,13 @@ namespace RvBatchTransmit.ViewModels
             RvtDeleteRvtLinks = true; //删除RVT链入
             EnsureRvtLinkTypeWorkset = true; //Set RVT Links as Overlay
             PinDatumElems = true;
-            PurgeHiddenElems = true;
-            PurgeHiddenElems=true;
-            PurgeHiddenElems = true ;
-            PurgeHiddenElems = true;
             RvtLinkType = RvtRefType.NoChange;
             RvtLinkWorkset = RvtLinkWorkset.NoChange;
             CreateCoordView = true;
             CoordViewName = PropertyKeys.Common_3dCoord();
             RvtDontLoadRvtLinks = true;
             RvtDontLoadCadLinks = true;
-            NwcExtraOptions = App.Session.RevitVersionNumber > 2019 ? true : false;
+            NwcExtraOptions = App.Session.RevitVersionNumber > 2019;
             NwcRequired = OptionalFunctionalityUtils.IsNavisworksExporterAvailable();
             NwcSeparator = PropertyKeys.Common_Separator();
 
