@@ -44,7 +44,7 @@ namespace App.CodeTables
         [DllImport("user32.dll")]
         public static extern int InternalGetWindowText(nint hWnd, StringBuilder pString, int cch);
 
-        [DllImport("User32.Dll")]
+        [DllImport("user32.dll")]
         public static extern void GetClassName(nint h, StringBuilder s, int nMaxCount);
 
         [DllImport("user32.dll")]
@@ -56,19 +56,19 @@ namespace App.CodeTables
         [DllImport("user32.dll")]
         public static extern int GetWindow(nint hWnd, int wCmd);
 
-        [DllImport("User32.dll")]
+        [DllImport("user32.dll")]
         public static extern int SendMessage(nint h, uint msg, int wParam, int lParam);
 
-        [DllImport("User32.dll")]
+        [DllImport("user32.dll")]
         public static extern int PostMessage(nint h, uint msg, int wParam, int lParam);
 
-        [DllImport("User32.dll")]
+        [DllImport("user32.dll")]
         public static extern int SetActiveWindow(nint h);
 
-        [DllImport("user32")]
+        [DllImport("user32.dll")]
         public static extern int EnumWindows(WindowEnumProc lpEnumFunc, int lParam);
 
-        [DllImport("user32")]
+        [DllImport("user32.dll")]
         public static extern int EnumChildWindows(nint hWndParent, WindowEnumProc lpEnumFunc, int lParam);
 
         [DllImport("user32.dll")]
@@ -77,19 +77,19 @@ namespace App.CodeTables
         [DllImport("user32.dll")]
         public static extern uint GetWindowThreadProcessId(nint hWnd, out uint lpdwProcessId);
 
-        [DllImport("User32.dll")]
+        [DllImport("user32.dll")]
         public static extern bool EnumThreadWindows(uint dwThreadId, WindowEnumProc launchProcess, int lParam);
 
         [DllImport("user32.dll")]
         public static extern nint GetDlgItem(nint hDlg, int nIDDlgItem);
 
-        [DllImport("User32.dll")]
+        [DllImport("user32.dll")]
         public static extern nint GetParent(nint hWnd);
 
-        [DllImport("User32.dll")]
+        [DllImport("user32.dll")]
         public static extern int GetWindowLong(nint hWnd, int nIndex);
 
-        [DllImport("User32.dll")]
+        [DllImport("user32.dll")]
         public static extern nint SendDlgItemMessage(nint hDlg, int hDlgItem, int Msg, int wParam,
             StringBuilder? lParam);
 
