@@ -11,7 +11,6 @@ namespace App.CodeTables
     public class MainWindowHook
     {
         private const int GwlWndProc = -4;
-        private const uint WmClose = 0x10;
         private readonly BatchUtilities _session;
         private readonly NativeMethods.WindowProc _windowProc;
         private nint _previousWindowProc;
@@ -39,7 +38,7 @@ namespace App.CodeTables
         // Closes the add-in's window with Revit's main window.
         private nint OnWindowMessage(nint hWnd, uint msg, nint wParam, nint lParam)
         {
-            if (msg == WmClose) RvBatchTransmit.App.ActiveWindow?.Close();
+            if (msg == NativeMethods.WmClose) RvBatchTransmit.App.ActiveWindow?.Close();
             return NativeMethods.CallWindowProc(_previousWindowProc, hWnd, msg, wParam, lParam);
         }
 

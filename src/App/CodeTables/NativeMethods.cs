@@ -124,6 +124,8 @@ namespace App.CodeTables
 
         public const int WmGetText = 13;
 
+        public const uint WmClose = 0x10;
+
         public delegate bool WindowEnumProc(nint hwnd, int lParam);
 
         public delegate bool ChildEnumProc(nint hwnd, ref nint lParam);

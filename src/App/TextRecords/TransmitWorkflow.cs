@@ -623,7 +623,7 @@ namespace App.TextRecords
             {
                 if (taskDialogArgs.Message.Contains(PropertyKeys.WorksetDialogText()))
                 {
-                    taskDialogArgs.OverrideResult(1);
+                    taskDialogArgs.OverrideResult((int)TaskDialogResult.Ok);
                 }
             }
         }
@@ -1344,7 +1344,7 @@ namespace App.TextRecords
             if (title == PropertyKeys.TransmittedFileDialogTitle() || parentTitle == PropertyKeys.TransmittedFileDialogTitle())
             {
                 WriteLog(null, PropertyKeys.ClosedTransmittedFileDialog(), 0);
-                NativeMethods.SendMessage(hwnd, 0x10, 0, 0);
+                NativeMethods.SendMessage(hwnd, NativeMethods.WmClose, 0, 0);
             }
 
             if (title == PropertyKeys.UnresolvedReferencesDialogTitle())
