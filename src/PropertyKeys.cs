@@ -1,5 +1,5 @@
 /// <summary>
-///     The add-in's texts, names, patterns and formats, each one as its callers use it.
+///     The add-in's texts, names, patterns and formats.
 /// </summary>
 internal static class PropertyKeys
 {
