@@ -164,7 +164,7 @@ namespace RvBatchTransmit.Tests
             var options = data.MainModel;
             (options.RvtPrefix, options.RvtSuffix, options.RvtNameFieldCount) = ("TX", "S", 2);
             (options.NwcViewSelectionMode, options.NwcViewSearchString, options.NwcFileNameType, options.NwcPrefix) = (ViewSelectionMode.Multiple, "Export", FileNameType.AppendViewName, "N");
-            (options.IfcRequired, options.IfcViewSelectionMode, options.IfcViewSearchString, options.IfcFileNameType) = (true, ViewSelectionMode.Multiple, "Export", FileNameType.SameFileName);
+            (options.IfcRequired, options.IfcViewSelectionMode, options.IfcViewSearchString, options.IfcFileNameType, options.IfcPhaseName) = (true, ViewSelectionMode.Multiple, "Export", FileNameType.SameFileName, " New Construction ");
             (options.DwgRequired, options.DwgSuffix) = (true, "D");
             data.ViewsToKeepVM.ViewNamesToKeep = "Export A, Export/B";
             host.AddFile(host.Model("AB-CD-EF.rvt", Building + "<View3D Id=\"7\" Name=\"Export A\" /><View3D Id=\"8\" Name=\"Export/B\" />"));
@@ -174,6 +174,7 @@ namespace RvBatchTransmit.Tests
             Assert.True(File.Exists(Path.Combine(options.RvtFolder, "TX_AB-CD_S.rvt")));
             Assert.Equal(new[] { "N_AB-CD-EF_Export A.nwc", "N_AB-CD-EF_Export_B.nwc" }, Directory.GetFiles(options.NwcFolder).Select(Path.GetFileName).OrderBy(x => x));
             Assert.Contains("View: Export/B", host.Text(options.IfcFolder, "Export_B", "AB-CD-EF.ifc"));
+            Assert.Contains("Option: ActivePhase=1", host.Text(options.IfcFolder, "Export_B", "AB-CD-EF.ifc"));
             Assert.Contains("View: {3D}", host.Text(options.DwgFolder, "AB-CD-EF_D.dwg"));
         }
 
@@ -220,6 +221,7 @@ namespace RvBatchTransmit.Tests
 
             Assert.Equal(new[] { "A.rvt" }, Directory.GetFiles(data.MainModel.RvtFolder, "*.rvt").Select(Path.GetFileName));
             Assert.False(log.IsRunning);
+            Assert.DoesNotContain("All files have been processed.", host.Dialogs.ToString());
             Assert.Equal(TransmitState.Normal, RvBatchTransmit.App.Session.ProgressStatus);
         }
 

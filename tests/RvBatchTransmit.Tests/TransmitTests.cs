@@ -22,11 +22,12 @@ namespace RvBatchTransmit.Tests
         public void TransmitSavesAndExportsTheTickedCloudModelOnly()
         {
             using var host = new Host();
-            string tickedFile = CacheModel(host, "Tower");
+            string tickedFile = CacheModel(host, "Tower", "<BasePoint Id=\"40\" Position=\"0 0 0\" /><BasePoint Id=\"41\" IsShared=\"true\" Position=\"0 0 0\" />");
             string untickedFile = CacheModel(host, "Podium");
             string unticked = File.ReadAllText(untickedFile);
             var data = host.Start();
             data.FileModel.CloudModels.Single(m => m.Name == "Tower").IsChecked = true;
+            data.FileModel.SelectedSiteFile = data.FileModel.CloudModels.Single(m => m.Name == "Tower");
 
             RvBatchTransmit.App.CommandHandler.Post(PropertyKeys.TransmitCommand());
 
@@ -38,6 +39,24 @@ namespace RvBatchTransmit.Tests
             Assert.Empty(Directory.GetFiles(Path.Combine(host.Root, "local", "RvBatchTransmit", "Temp")));
             Assert.Contains("Export Result: All Models have been processed.", host.Dialogs.ToString());
             Assert.Contains("▶　Tower is started.", host.Text(Directory.GetFiles(data.MainModel.RvtFolder, "*.log").Single()));
+        }
+
+        [Fact]
+        public void CancelClickedAfterTheFirstModelStopsTheTransmit()
+        {
+            using var host = new Host();
+            CacheModel(host, "Tower");
+            CacheModel(host, "Podium");
+            var data = host.Start();
+            foreach (FileItem model in data.FileModel.CloudModels) model.IsChecked = true;
+            LogWriter log = BatchUtilities.GetLogWriter();
+            Action window = () => { if (log.IsRunning && log.FinishedCount == 1) log.Cancel(); };
+            log.Changed += window;
+            try { RvBatchTransmit.App.CommandHandler.Post(PropertyKeys.TransmitCommand()); }
+            finally { log.Changed -= window; }
+
+            Assert.Equal(new[] { "Podium.rvt" }, Directory.GetFiles(data.MainModel.RvtFolder, "*.rvt").Select(Path.GetFileName));
+            Assert.DoesNotContain("All Models have been processed", host.Dialogs.ToString());
         }
 
         [Fact]

@@ -46,7 +46,7 @@ namespace App.TextRecords
             ProcessFiles(fileData, unopenedModels);
 
             //　失敗ファイルの再出力
-            if (unopenedModels.Count > 0)
+            if (unopenedModels.Count > 0 && !monitor.CheckIfCancelled())
             {
                 ProcessFiles(unopenedModels);
             }
@@ -89,7 +89,7 @@ namespace App.TextRecords
                     var index = fileData.IndexOf(entity);
                     if (index != -1)
                     {
-                        fileData.RemoveAt(index);
+                        fileData = fileData.Where(f => f != entity).ToList();
 
                         TransmitWorkflow.ProjectBasePoint = null;
                         TransmitWorkflow.SurveyPoint = null;
@@ -262,7 +262,7 @@ namespace App.TextRecords
                 }
             }
 
-            if (failedModels == null || failedModels.Count == 0)
+            if ((failedModels == null || failedModels.Count == 0) && !monitor.CheckIfCancelled())
             {
                 monitor.UpdateMessage(0, @"$Temp_$", SummaryMessage);
                 monitor.UpdateMessage(0, @"$Temp_$", "All Models have been processed");

@@ -52,7 +52,7 @@ namespace App.TextRecords
 
             // Process top-level files
             TransmitFiles(filesToProcess, failedItems);
-            if (failedItems.Count > 0)
+            if (failedItems.Count > 0 && !logWriter.CheckIfCancelled())
             {
                 // Re-process the failed ones
                 TransmitFiles(failedItems);
@@ -162,6 +162,7 @@ namespace App.TextRecords
                 }
                 if (fileInfo == null || !fileInfo.IsSavedInCurrentVersion)
                 {
+                    fileInfo?.Dispose();
                     logWriter.UpdateMessage(1, null, Resources.Strings.Extract_Error); // Not compatible
                     continue;
                 }
@@ -238,15 +239,15 @@ namespace App.TextRecords
                             TransmitWorkflow.OpenAndSyncModel(modelPath);
                         }
                     }
-
-                    if (transData != null) transData.Dispose();
-                    if (fileInfo != null) fileInfo.Dispose();
-                    if (modelPath != null) modelPath.Dispose();
-                    if (doc != null) doc.Dispose();
                 }
+
+                if (transData != null) transData.Dispose();
+                if (fileInfo != null) fileInfo.Dispose();
+                if (modelPath != null) modelPath.Dispose();
+                if (doc != null) doc.Dispose();
             }
 
-            if (failedItems == null || failedItems.Count == 0)
+            if ((failedItems == null || failedItems.Count == 0) && !logWriter.CheckIfCancelled())
             {
                 logWriter.UpdateMessage(0, Resources.Strings.Done, separatorLine);
                 logWriter.UpdateMessage(0, Resources.Strings.Done, Resources.Strings.Processing_Done);

@@ -577,42 +577,47 @@ namespace App.TextRecords
             {
                 ElementId levelId = levelCollector.ToElementIds().First();
                 RvBatchTransmit.App.Session.UiControlledApplication.DialogBoxShowing += OnDialogBoxShowing;
-                using (TransactionGroup transactionGroup = new TransactionGroup(document))
+                try
                 {
-                    using (Transaction transaction = new Transaction(document))
+                    using (TransactionGroup transactionGroup = new TransactionGroup(document))
                     {
-                        transactionGroup.Start(PropertyKeys.OpenWorksetsTransaction());
-
-                        FilteredWorksetCollector worksetCollector = new FilteredWorksetCollector(document).OfKind(WorksetKind.UserWorkset);
-
-                        foreach (Workset workset in worksetCollector.ToWorksets())
+                        using (Transaction transaction = new Transaction(document))
                         {
-                            if (!workset.IsOpen)
+                            transactionGroup.Start(PropertyKeys.OpenWorksetsTransaction());
+
+                            FilteredWorksetCollector worksetCollector = new FilteredWorksetCollector(document).OfKind(WorksetKind.UserWorkset);
+
+                            foreach (Workset workset in worksetCollector.ToWorksets())
                             {
-                                transaction.Start(PropertyKeys.OpenWorksetTransaction());
+                                if (!workset.IsOpen)
+                                {
+                                    transaction.Start(PropertyKeys.OpenWorksetTransaction());
 
-                                Line line = Line.CreateBound(XYZ.Zero, XYZ.BasisX);
-                                Wall wall = Wall.Create(document, line, levelId, false);
-                                ElementId wallId = wall.Id;
-                                Parameter worksetParameter = wall.get_Parameter(BuiltInParameter.ELEM_PARTITION_PARAM);
+                                    Line line = Line.CreateBound(XYZ.Zero, XYZ.BasisX);
+                                    Wall wall = Wall.Create(document, line, levelId, false);
+                                    ElementId wallId = wall.Id;
+                                    Parameter worksetParameter = wall.get_Parameter(BuiltInParameter.ELEM_PARTITION_PARAM);
 
-                                if (PluginUtilities.IsSettable(worksetParameter)) worksetParameter.Set(workset.Id.IntegerValue);
+                                    if (PluginUtilities.IsSettable(worksetParameter)) worksetParameter.Set(workset.Id.IntegerValue);
 
-                                List<ElementId> elementIds = new List<ElementId>();
-                                elementIds.Add(wallId);
-                                uiDocument.ShowElements(elementIds);
+                                    List<ElementId> elementIds = new List<ElementId>();
+                                    elementIds.Add(wallId);
+                                    uiDocument.ShowElements(elementIds);
 
-                                document.Delete(wallId);
+                                    document.Delete(wallId);
 
-                                transaction.Commit();
+                                    transaction.Commit();
+                                }
                             }
-                        }
 
-                        transactionGroup.Assimilate();
+                            transactionGroup.Assimilate();
+                        }
                     }
                 }
-
-                RvBatchTransmit.App.Session.UiControlledApplication.DialogBoxShowing -= OnDialogBoxShowing;
+                finally
+                {
+                    RvBatchTransmit.App.Session.UiControlledApplication.DialogBoxShowing -= OnDialogBoxShowing;
+                }
             }
         }
 
@@ -856,21 +861,25 @@ namespace App.TextRecords
             }
 
             RvBatchTransmit.App.Session.UiControlledApplication.DialogBoxShowing += OnDialogBoxShowing;
-
-            using (Transaction transaction = new Transaction(document, PropertyKeys.ResetPrintSettingTransaction()))
+            try
             {
-                // Resets the current print setting to the in-session setting; needs to be within a transaction...
+                using (Transaction transaction = new Transaction(document, PropertyKeys.ResetPrintSettingTransaction()))
+                {
+                    // Resets the current print setting to the in-session setting; needs to be within a transaction...
 
-                transaction.Start();
+                    transaction.Start();
 
-                PrintManager printManager = document.PrintManager;
-                printManager.PrintSetup.CurrentPrintSetting = printManager.PrintSetup.InSession;
+                    PrintManager printManager = document.PrintManager;
+                    printManager.PrintSetup.CurrentPrintSetting = printManager.PrintSetup.InSession;
 
-                transaction.Commit();
-                printManager.Dispose();
+                    transaction.Commit();
+                    printManager.Dispose();
+                }
             }
-
-            RvBatchTransmit.App.Session.UiControlledApplication.DialogBoxShowing -= OnDialogBoxShowing;
+            finally
+            {
+                RvBatchTransmit.App.Session.UiControlledApplication.DialogBoxShowing -= OnDialogBoxShowing;
+            }
 
             var windowScope = new ThreadWindowScope(IntPtr.Zero, CloseModalWindows);
 
@@ -971,7 +980,7 @@ namespace App.TextRecords
 
                 foreach (Phase phase in phases)
                 {
-                    if (phase.Name.ToLower() == viewModel.IfcPhaseName.ToLower())
+                    if (phase.Name.ToLower() == phaseName.ToLower())
                     {
                         phaseIdText = phase.Id.ToString();
                         WriteLog(null, PropertyKeys.IfcPhaseFound(), 0);
