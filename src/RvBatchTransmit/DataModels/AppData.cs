@@ -96,6 +96,7 @@ namespace RvBatchTransmit.DataModels
                 if (info == null) continue;
 
                 string fileName = info.CentralPath;
+                info.Dispose();
                 if (cloudPaths.Contains(fileName)) continue;
 
                 cloudPaths.Add(fileName);

@@ -4,7 +4,7 @@ using Autodesk.Revit.DB;
 namespace RvBatchTransmit.DataModels
 {
     /// <summary>
-    ///     Deletes the warnings when warnings are dismissed and resolves the errors when errors are dismissed, so the batch never waits.
+    ///     Deletes the warnings when warnings are dismissed and resolves the errors that have resolutions when errors are dismissed, so the batch never waits.
     /// </summary>
     public class FailuresProcessor : IFailuresProcessor
     {
@@ -19,7 +19,7 @@ namespace RvBatchTransmit.DataModels
             {
                 FailureSeverity severity = message.GetSeverity();
                 if (severity == FailureSeverity.Warning && TransmitWorkflow.DismissWarnings) data.DeleteWarning(message);
-                else if (severity == FailureSeverity.Error && TransmitWorkflow.DismissErrors)
+                else if (severity == FailureSeverity.Error && TransmitWorkflow.DismissErrors && message.HasResolutions())
                 {
                     data.ResolveFailure(message);
                     resolved = true;
