@@ -213,14 +213,10 @@ namespace RvBatchTransmit.Tests
             host.AddFile(host.Model("A.rvt", Building));
             host.AddFile(host.Model("B.rvt", Building + "<ViewPlan Id=\"7\" Name=\"Level 2\" />"));
             host.AddFile(host.Model("C.rvt", Building + "<ViewPlan Id=\"7\" Name=\"Level 2\" /><ViewPlan Id=\"8\" Name=\"Level 3\" />"));
-            LogWriter log = BatchUtilities.GetLogWriter();
-            System.Action window = () => { if (log.IsRunning && log.FinishedCount == 1) log.Cancel(); };
-            log.Changed += window;
-            try { RvBatchTransmit.App.CommandHandler.Post(PropertyKeys.BatchCommand()); }
-            finally { log.Changed -= window; }
+            Host.PostAndCancelAfterTheFirstFile(PropertyKeys.BatchCommand());
 
             Assert.Equal(new[] { "A.rvt" }, Directory.GetFiles(data.MainModel.RvtFolder, "*.rvt").Select(Path.GetFileName));
-            Assert.False(log.IsRunning);
+            Assert.False(BatchUtilities.GetLogWriter().IsRunning);
             Assert.DoesNotContain("All files have been processed.", host.Dialogs.ToString());
             Assert.Equal(TransmitState.Normal, RvBatchTransmit.App.Session.ProgressStatus);
         }
@@ -230,9 +226,8 @@ namespace RvBatchTransmit.Tests
         {
             using var host = new Host();
             var data = host.Start();
-            const string basePoints = "<BasePoint Id=\"40\" Position=\"0 0 0\" /><BasePoint Id=\"41\" IsShared=\"true\" Position=\"0 0 0\" />";
-            host.AddFile(host.Model("Small.rvt", Building + basePoints));
-            data.FileModel.SelectedSiteFile = host.AddFile(host.Model("Site.rvt", Building + basePoints + "<Wall Id=\"42\" Name=\"Retaining wall with a long name\" Category=\"OST_Walls\" />"));
+            host.AddFile(host.Model("Small.rvt", Building + Host.BasePoints));
+            data.FileModel.SelectedSiteFile = host.AddFile(host.Model("Site.rvt", Building + Host.BasePoints + "<Wall Id=\"42\" Name=\"Retaining wall with a long name\" Category=\"OST_Walls\" />"));
             data.FileModel.FileCollection.Add(new FileItem { Name = "Missing", LocalPath = Path.Combine(host.Root, "Missing.rvt") });
             host.AddFile(host.Model("Old.rvt", Building, "Version=\"2025\""));
             string unreadable = Path.Combine(host.Root, "models", "Unreadable.rvt");

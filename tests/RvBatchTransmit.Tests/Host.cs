@@ -45,6 +45,8 @@ namespace RvBatchTransmit.Tests
             UiApplication.OpenAndActivateDocument(Model("Active.rvt"));
         }
 
+        public const string BasePoints = "<BasePoint Id=\"40\" Position=\"0 0 0\" /><BasePoint Id=\"41\" IsShared=\"true\" Position=\"0 0 0\" />";
+
         public UIApplication UiApplication { get; }
 
         public string CacheFolder => Path.Combine(Root, "local", @"Autodesk\RevitEntitlement");
@@ -97,6 +99,16 @@ namespace RvBatchTransmit.Tests
             var item = new FileItem { Name = Path.GetFileNameWithoutExtension(path), LocalPath = path, Size = new FileInfo(path).Length };
             App.Data.FileModel.FileCollection.Add(item);
             return item;
+        }
+
+        // Posts the command while the window's Cancel is clicked as soon as the first file is finished.
+        public static void PostAndCancelAfterTheFirstFile(string command)
+        {
+            LogWriter log = BatchUtilities.GetLogWriter();
+            Action window = () => { if (log.IsRunning && log.FinishedCount == 1) log.Cancel(); };
+            log.Changed += window;
+            try { App.CommandHandler.Post(command); }
+            finally { log.Changed -= window; }
         }
 
         public string Text(params string[] path) => File.ReadAllText(Path.Combine(Path.Combine(path)));

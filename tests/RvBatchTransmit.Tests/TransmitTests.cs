@@ -22,12 +22,12 @@ namespace RvBatchTransmit.Tests
         public void TransmitSavesAndExportsTheTickedCloudModelOnly()
         {
             using var host = new Host();
-            string tickedFile = CacheModel(host, "Tower", "<BasePoint Id=\"40\" Position=\"0 0 0\" /><BasePoint Id=\"41\" IsShared=\"true\" Position=\"0 0 0\" />");
+            string tickedFile = CacheModel(host, "Tower", Host.BasePoints);
             string untickedFile = CacheModel(host, "Podium");
             string unticked = File.ReadAllText(untickedFile);
             var data = host.Start();
-            data.FileModel.CloudModels.Single(m => m.Name == "Tower").IsChecked = true;
-            data.FileModel.SelectedSiteFile = data.FileModel.CloudModels.Single(m => m.Name == "Tower");
+            FileItem tower = data.FileModel.CloudModels.Single(m => m.Name == "Tower");
+            (tower.IsChecked, data.FileModel.SelectedSiteFile) = (true, tower);
 
             RvBatchTransmit.App.CommandHandler.Post(PropertyKeys.TransmitCommand());
 
@@ -49,11 +49,7 @@ namespace RvBatchTransmit.Tests
             CacheModel(host, "Podium");
             var data = host.Start();
             foreach (FileItem model in data.FileModel.CloudModels) model.IsChecked = true;
-            LogWriter log = BatchUtilities.GetLogWriter();
-            Action window = () => { if (log.IsRunning && log.FinishedCount == 1) log.Cancel(); };
-            log.Changed += window;
-            try { RvBatchTransmit.App.CommandHandler.Post(PropertyKeys.TransmitCommand()); }
-            finally { log.Changed -= window; }
+            Host.PostAndCancelAfterTheFirstFile(PropertyKeys.TransmitCommand());
 
             Assert.Equal(new[] { "Podium.rvt" }, Directory.GetFiles(data.MainModel.RvtFolder, "*.rvt").Select(Path.GetFileName));
             Assert.DoesNotContain("All Models have been processed", host.Dialogs.ToString());
